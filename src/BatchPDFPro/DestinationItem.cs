@@ -1,0 +1,7 @@
+namespace BatchPDFPro
+{
+    public class DestinationItem : ActionItem
+    {
+        public string Destination;
+    }
+}

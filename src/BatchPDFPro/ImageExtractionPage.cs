@@ -1,0 +1,18 @@
+using BatchPDFPro.Actors;
+
+namespace BatchPDFPro
+{
+    /// <summary>
+    /// 图像提取页
+    /// </summary>
+    class ImageExtractionPage : DestinationPage<BaseOption>
+    {
+        /// <summary>
+        /// Only the actor is overridden; formats and options come from the base page.
+        /// </summary>
+        protected override void InitializeActor()
+        {
+            Actor = new PdfTextExtractor();
+        }
+    }
+}

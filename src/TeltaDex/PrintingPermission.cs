@@ -1,0 +1,34 @@
+namespace TeltaDex
+{
+	internal enum PrintingPermissionId
+	{
+		None,
+		DegradedPrinting,
+		Printing
+	}
+
+	internal class PrintingPermission
+	{
+		#region Fields
+		public PrintingPermissionId Id;
+		string Description;
+		#endregion Fields
+
+		#region Methods
+		public PrintingPermission(string description)
+		{
+			Id = CurrentId;
+			CurrentId++;
+			Description = description;
+		}
+
+		public override string ToString()
+		{
+			return Description;
+		}
+		#endregion Methods
+
+		private static PrintingPermissionId CurrentId;
+
+	}
+}
