@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using BatchPDFPro.Properties;
 using Elegant.Ui;
 using PJLControls;
+using TeltaDex;
 
 namespace BatchPDFPro {
 	/// <summary>

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using BatchPDFPro.Properties;
 using Elegant.Ui;
+using TeltaDex;
 
 namespace BatchPDFPro
 {

@@ -1,4 +1,4 @@
-namespace BatchPDFPro {
+namespace BatchPDFPro.Utilities {
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace BatchPDFPro {
 
     using System.Xml;
     using ZetaLongPaths;
+    using TeltaDex;
 
     public static class Helper {
         public const string NewLine = "\r\n";

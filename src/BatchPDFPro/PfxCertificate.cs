@@ -19,6 +19,10 @@ namespace BatchPDFPro
 
         readonly string _password = string.Empty;
 
+        public AsymmetricKeyParameter Akp { get; private set; }
+
+        public X509Certificate[] Chain { get; private set; }
+
         private void ProcessCert()
         {
             string alias = null;

@@ -1,6 +1,9 @@
 using System;
 using System.Windows.Forms;
 using System.Security.Cryptography;
+using BatchPDFPro.SellanexDropDown;
+using BatchPDFPro.SellanexGrid;
+using BatchPDFPro.SellanexRibbonPages;
 
 namespace TeltaDex
 {
@@ -23,6 +26,10 @@ namespace TeltaDex
         public const string SupportEmail = "support@vendor.example";
         public const string EmailSenderDelegate = "sender@mail.example";
         public const string AppName = "Batch Text to PDF";
+        public static string AppNameWithVersionNumber { get { return AppName + " " + CurrentLocalVersion; } }
+        public const string PurchaseUrl = "https://vendor.example/buy";
+        public static System.Drawing.Size MinimumSizeOfMainFormForTextWatermarkPage =
+            new System.Drawing.Size(MinimumSizeOfMainForm.Width + MainFormHorizontalMargin, MinimumSizeOfMainForm.Height);
 
         private static MainForm _mainWindow;
         internal static MainForm MainWindow
@@ -45,6 +52,14 @@ namespace TeltaDex
         /// Returns null until MainWindow has been set; Grid below follows the same rule.
         /// </summary>
         internal static SellanexRibbonPage CurrentPage { get { return _mainWindow != null ? MainWindow.CurrentPage : null; } }
+        private static CertificateSplitButton _certificate;
+        /// <summary>
+        /// The one certificate control, shared by the security and sign pages.
+        /// </summary>
+        internal static CertificateSplitButton Certificate
+        {
+            get { return _certificate ?? (_certificate = new CertificateSplitButton()); }
+        }
         internal static SellanexGrid Grid
         {
             get

@@ -4,6 +4,15 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using BatchPDFPro;
+using BatchPDFPro.Actors;
+using BatchPDFPro.Controls;
+using BatchPDFPro.ErrorHandling;
+using BatchPDFPro.Previewer;
+using BatchPDFPro.SellanexDropDown;
+using BatchPDFPro.SellanexGrid;
+using BatchPDFPro.SellanexRibbonPages;
+using BatchPDFPro.Utilities;
 using Elegant.Ui;
 using TeltaDex.Properties;
 using Button = Elegant.Ui.Button;
@@ -39,8 +48,10 @@ namespace TeltaDex
         PopupMenu OutputFolderHistory;
         Button Act;
         TextToPdfPage TextToPdfPage;
+        internal SellanexGrid DataGrid;
 
         public WorkStatus Status { get; set; }
+        public WorkStatus WorkStatus { get { return Status; } set { Status = value; } }
         public bool IsBusy { get { return (Status == WorkStatus.Busy); } }
 
         public FileFormat Format
@@ -67,6 +78,20 @@ namespace TeltaDex
         /// The page that was active on RibbonBar before the current page.
         /// </summary>
         public SellanexRibbonPage PreviousPage { get; private set; }
+
+        /// <summary>
+        /// True while the grid is updated for a newly selected page.
+        /// </summary>
+        public bool TabPageChanging { get; private set; }
+
+        public bool OverwriteExistingFile { get; set; }
+        public bool MirrorFolderStructure { get; set; }
+        public string FileNamePrefix { get; set; } = string.Empty;
+        public string FileNameSuffix { get; set; } = string.Empty;
+
+        internal Previewer Previewer { get; private set; }
+        public bool IsPreviewerOn { get { return Previewer.Visible; } }
+        internal ActionClipsManager ActionClipManager { get; private set; }
 
         public static bool ActionCancelled
         {
@@ -482,29 +507,30 @@ namespace TeltaDex
             ActionDone(e);
         }
 
-        void OnItemFound(string item)
+        void OnItemFound(string item, string rootDirectory)
         {
+            // The root folder lets the output mirror the folder structure below it.
+            RootFolderTable.Add(item, rootDirectory);
+
             if (this.InvokeRequired)
             {
-                this.Invoke(new ItemRetrievor.FoundItem(AddItemToGrid), item);
+                this.Invoke(new Action<string>(AddItemToGrid), item);
                 return;
             }
 
             AddItemToGrid(item);
         }
 
-        void OnFindingComplete(string[] items)
+        void OnFindingComplete()
         {
+            // The found items were added one by one; only the Act button is left to refresh.
             if (this.InvokeRequired)
             {
-                // The array is cast to object so Invoke passes it as the single string[] argument;
-                // without the cast it would bind as the params object[] itself and each path would
-                // become a separate argument.
-                this.Invoke(new ItemRetrievor.FindingComplete(AddItemsToGrid), (object)items);
+                this.Invoke(new ItemRetrievor.FindingComplete(UpdateActButton));
                 return;
             }
 
-            AddItemsToGrid(items);
+            UpdateActButton();
         }
 
         void AddItemToGrid(string item)

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BatchPDFPro.Utilities;
 using ZetaLongPaths;
+using TeltaDex;
 
 namespace BatchPDFPro.Actors
 {

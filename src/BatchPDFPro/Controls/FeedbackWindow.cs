@@ -9,6 +9,7 @@ using BatchPDFPro.Utilities;
 using Label = Elegant.Ui.Label;
 using TextBox = Elegant.Ui.TextBox;
 using QiHe.CodeLib.Net;
+using TeltaDex;
 
 namespace BatchPDFPro.Controls
 {

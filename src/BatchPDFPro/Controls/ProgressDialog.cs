@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Elegant.Ui;
 using BatchPDFPro.Properties;
+using TeltaDex;
 
 namespace BatchPDFPro.Controls
 {

@@ -6,6 +6,7 @@ using QiHe.CodeLib.Net;
 
 using System;
 using System.Threading.Tasks;
+using TeltaDex;
 
 namespace BatchPDFPro.ErrorHandling
 {

@@ -52,6 +52,7 @@ namespace BatchPDFPro.Layout
         public static SellanexCustomLayout CustomLayout = (SellanexCustomLayout)CreateLayout(SellanexLayoutKind.Custom);
 
         public abstract XMatrix PerformLayoutOnPreviewPage(SizeF pageSize, SizeF elementSize);
+        public abstract Matrix PerformLayoutOnPdfPage(iTextSharp.text.Rectangle actualBox, SizeF elementSize);
 
         /// <summary>
         /// Custom yields a SellanexCustomLayout and every other kind a BuiltInLayout.

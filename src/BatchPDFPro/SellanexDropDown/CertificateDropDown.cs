@@ -10,10 +10,14 @@ namespace BatchPDFPro.SellanexDropDown
     using Org.BouncyCastle.X509;
     using Utilities;
     using ZetaLongPaths;
+    using TeltaDex;
     using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
 
     public partial class CertificateSplitButtonItem : SellanexSplitButtonItem
     {
+        private X509Certificate[] _certificates;
+        private AsymmetricKeyParameter _privateKey;
+
         /// <summary>
         /// Shows everything after the first "CN=". For example, "CN=Signer, O=Example" displays as
         /// "Signer, O=Example". PFX paths without "CN=" are shown unchanged. Menu duplicate checks

@@ -7,6 +7,7 @@ namespace BatchPDFPro.SellanexDropDown
     using Utilities;
     using ZetaLongPaths;
     using Control = System.Windows.Forms.Control;
+    using TeltaDex;
 
     /// <summary>
     /// Keeps the output folder history in OutputFolderHistory.xml under roaming app data. The
@@ -97,7 +98,7 @@ namespace BatchPDFPro.SellanexDropDown
             // flag. If several carry it, the last one wins.
             _defaultOutputFolder = Helper.MyDocuments;
 
-            var historyFileExists = FileStatus.Ok == Helper.CheckFileStatus(_outputFolderHistoryPath);
+            var historyFileExists = FileStatus.Normal == Helper.CheckFileStatus(_outputFolderHistoryPath);
             var outputFolders = new List<string>();
             if (historyFileExists)
             {

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using BatchPDFPro.Actors;
 using BatchPDFPro.Utilities;
 using ZetaLongPaths;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {
@@ -36,6 +37,8 @@ namespace BatchPDFPro.SellanexRibbonPages
         }
 
         protected virtual TOptionType PageOption => _pageOption;
+
+        protected abstract TItemType GetIthActionItem(SellanexGrid.SellanexGrid grid, int i);
     }
 
     internal class AttachPage : DestinationPage<BaseOption>

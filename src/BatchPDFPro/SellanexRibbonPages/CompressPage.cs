@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Elegant.Ui;
-using BatchPDFPro.LogicRunner;
-using BatchPDFPro.Filters;
 using BatchPDFPro.Actors;
 using BatchPDFPro.Utilities;
 using Syncfusion.Pdf;

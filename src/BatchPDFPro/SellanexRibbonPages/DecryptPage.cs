@@ -1,5 +1,6 @@
 using Elegant.Ui;
 using BatchPDFPro.Utilities;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -2,6 +2,7 @@ using BatchPDFPro.Actors;
 using BatchPDFPro.Utilities;
 using BatchPDFPro.SellanexGrid;
 using ZetaLongPaths;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

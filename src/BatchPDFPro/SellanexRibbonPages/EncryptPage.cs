@@ -3,6 +3,7 @@ using BatchPDFPro.Utilities;
 using BatchPDFPro.Actors;
 using System;
 using System.Windows.Forms;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -4,8 +4,6 @@ using Elegant.Ui;
 using WkHtmlToXSharp;
 using System.Drawing;
 using BatchPDFPro.Actors;
-using BatchPDFPro.LogicRunner;
-using BatchPDFPro.Filters;
 using BatchPDFPro.Utilities;
 using System.Xml;
 

@@ -43,8 +43,8 @@ namespace BatchPDFPro.SellanexRibbonPages
                 {
                     CanBeParallel = true,
                     Type = _exportImagesInPdf.Checked
-                        ? ImageExportType.Images
-                        : ImageExportType.Pages
+                        ? ImageExportType.ExportImagesInThePdf
+                        : ImageExportType.ExportPagesAsImages
                 };
             }
         }

@@ -1,7 +1,5 @@
 using System;
 using BatchPDFPro.Actors;
-using BatchPDFPro.LogicRunner;
-using BatchPDFPro.Filters;
 using BatchPDFPro.Utilities;
 
 namespace BatchPDFPro.SellanexRibbonPages

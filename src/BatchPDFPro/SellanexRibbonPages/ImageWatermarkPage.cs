@@ -11,6 +11,7 @@ using PdfSharp.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

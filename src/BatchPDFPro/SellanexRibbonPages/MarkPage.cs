@@ -13,7 +13,7 @@ using BatchPDFPro.Previewer;
 using BatchPDFPro.Layout;
 using BatchPDFPro.Utilities;
 using PdfSharp.Pdf;
-using BatchPDFPro.Core;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Xml;
 using BatchPDFPro.Actors;
 using BatchPDFPro.Properties;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

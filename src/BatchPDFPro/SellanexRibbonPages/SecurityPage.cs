@@ -1,11 +1,10 @@
 using System;
 using System.Windows.Forms;
-using BatchPDFPro.Core;
 using BatchPDFPro.Properties;
-using BatchPDFPro.SubForms;
 using BatchPDFPro.Utilities;
 using Elegant.Ui;
 using DialogResult = Elegant.Ui.DialogResult;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -10,6 +10,7 @@ using BatchPDFPro.SellanexGrid;
 using BatchPDFPro.Utilities;
 using System.Linq;
 using ZetaLongPaths;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {
@@ -22,6 +23,10 @@ namespace BatchPDFPro.SellanexRibbonPages
         /// before the controls exist.
         /// </summary>
         protected bool ComponentsInitialized;
+        /// <summary>
+        /// The grid columns shown while this page is current.
+        /// </summary>
+        protected Collection<SellanexGridBase<string>.SellanexGridColumnInfo> VisibleColumns;
         #endregion
 
         #region Members

@@ -4,6 +4,7 @@ using BatchPDFPro.SellanexGrid;
 using BatchPDFPro.Utilities;
 using Elegant.Ui;
 using ZetaLongPaths;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -4,8 +4,10 @@ using System.Xml;
 using BatchPDFPro.Actors.Markers;
 using BatchPDFPro.Controls;
 using BatchPDFPro.Properties;
+using BatchPDFPro.Actors.StampManagement;
 using BatchPDFPro.Utilities;
 using PdfSharp.Drawing;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -10,6 +10,7 @@ using BatchPDFPro.SellanexGrid;
 using BatchPDFPro.Utilities;
 using Image = System.Drawing.Image;
 using PageFormat = MigraDoc.DocumentObjectModel.PageFormat;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -11,6 +11,7 @@ using PdfSharp.Drawing;
 using ZetaLongPaths;
 using Color = System.Drawing.Color;
 using Environment = System.Environment;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

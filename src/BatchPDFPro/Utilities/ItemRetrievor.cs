@@ -12,6 +12,7 @@ using SearchOption = System.IO.SearchOption;
 using FileAttributes = ZetaLongPaths.Native.FileAttributes;
 using ZetaLongPaths;
 using BatchPDFPro.SellanexRibbonPages;
+using TeltaDex;
 
 namespace BatchPDFPro.Utilities
 {

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using Rectangle = iTextSharp.text.Rectangle;
+using TeltaDex;
 
 namespace BatchPDFPro.Utilities
 {

@@ -1,0 +1,7 @@
+namespace BatchPDFPro
+{
+    public class ImageExportOption : BaseOption
+    {
+        public ImageExportType Type { get; set; }
+    }
+}

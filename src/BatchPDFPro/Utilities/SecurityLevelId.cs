@@ -1,0 +1,8 @@
+namespace BatchPDFPro.Utilities
+{
+    public enum SecurityLevelId
+    {
+        PasswordSecurity,
+        CertificateSecurity
+    }
+}
