@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using BatchPDFPro.Actors;
+using BatchPDFPro.ErrorHandling;
 using NLog;
 using TeltaDex;
 

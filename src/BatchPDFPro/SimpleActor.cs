@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using BatchPDFPro.Actors;
+using BatchPDFPro.Utilities;
 using iTextSharp.text.pdf;
 
 namespace BatchPDFPro
@@ -8,6 +10,8 @@ namespace BatchPDFPro
         where TItemType : ActionItem
         where TOptionType : BaseOption
     {
+        protected PdfReader Reader;
+
         protected virtual void NullfyObjects()
         {
             Reader = null;
@@ -70,6 +74,7 @@ namespace BatchPDFPro
         where TOptionType : BaseOption
     {
         protected FileStream DestFileStream;
+        protected PdfStamper Stamper;
 
         protected override void NullfyObjects()
         {
