@@ -12,6 +12,14 @@ namespace TeltaDex
         public static extern System.IntPtr GetForegroundWindow();
 
         /// <summary>
+        /// Gives the keyboard focus to the control with this handle.
+        /// </summary>
+        public static void SetFocus(System.IntPtr hWnd)
+        {
+            System.Windows.Forms.Control.FromHandle(hWnd)?.Focus();
+        }
+
+        /// <summary>
         /// ShowWindow runs before SetForegroundWindow, so the window is shown by the time it is
         /// brought forward.
         /// </summary>

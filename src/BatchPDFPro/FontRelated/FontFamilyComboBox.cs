@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Elegant.Ui;
+using TeltaDex;
 
 namespace BatchPDFPro.FontRelated
 {
