@@ -71,6 +71,159 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
+        internal static string ActionClipIdColumnDescription {
+            get {
+                return ResourceManager.GetString("ActionClipIdColumnDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClipIdColumnName {
+            get {
+                return ResourceManager.GetString("ActionClipIdColumnName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClipNameAlreadyExists {
+            get {
+                return ResourceManager.GetString("ActionClipNameAlreadyExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_Edit {
+            get {
+                return ResourceManager.GetString("ActionClips_Edit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_Remove {
+            get {
+                return ResourceManager.GetString("ActionClips_Remove", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_RemoveAfterSelection {
+            get {
+                return ResourceManager.GetString("ActionClips_RemoveAfterSelection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_RemoveAll {
+            get {
+                return ResourceManager.GetString("ActionClips_RemoveAll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_RemoveBeforeSelection {
+            get {
+                return ResourceManager.GetString("ActionClips_RemoveBeforeSelection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_RemoveOtherClips {
+            get {
+                return ResourceManager.GetString("ActionClips_RemoveOtherClips", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_RemoveSelection {
+            get {
+                return ResourceManager.GetString("ActionClips_RemoveSelection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_Search {
+            get {
+                return ResourceManager.GetString("ActionClips_Search", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_Sort {
+            get {
+                return ResourceManager.GetString("ActionClips_Sort", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_SortByName {
+            get {
+                return ResourceManager.GetString("ActionClips_SortByName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClips_SortByTimeModified {
+            get {
+                return ResourceManager.GetString("ActionClips_SortByTimeModified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClipsManager_HelpMessage {
+            get {
+                return ResourceManager.GetString("ActionClipsManager_HelpMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClipsManager_HelpTitle {
+            get {
+                return ResourceManager.GetString("ActionClipsManager_HelpTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string ActionClipsManager_Search {
+            get {
+                return ResourceManager.GetString("ActionClipsManager_Search", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
         internal static string ActionDone {
             get {
                 return ResourceManager.GetString("ActionDone", resourceCulture);
@@ -109,10 +262,39 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap ApprovedStamp {
+            get {
+                object obj = ResourceManager.GetObject("ApprovedStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap AsIsStamp {
+            get {
+                object obj = ResourceManager.GetObject("AsIsStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap Attach {
             get {
                 object obj = ResourceManager.GetObject("Attach", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string BadActionClipName {
+            get {
+                return ResourceManager.GetString("BadActionClipName", resourceCulture);
             }
         }
         
@@ -137,6 +319,33 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
+        internal static string BrowseImages {
+            get {
+                return ResourceManager.GetString("BrowseImages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string BrowserFolderDialogTitle {
+            get {
+                return ResourceManager.GetString("BrowserFolderDialogTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string BuiltIn {
+            get {
+                return ResourceManager.GetString("BuiltIn", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
         internal static string BuiltInImagesCategory {
             get {
                 return ResourceManager.GetString("BuiltInImagesCategory", resourceCulture);
@@ -153,6 +362,25 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap BuyNow {
+            get {
+                object obj = ResourceManager.GetObject("BuyNow", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string Cancel {
+            get {
+                return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string CancellingAction {
@@ -162,11 +390,31 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap CenterImage {
+            get {
+                object obj = ResourceManager.GetObject("CenterImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string CenterLayoutTip {
             get {
                 return ResourceManager.GetString("CenterLayoutTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap CenterText {
+            get {
+                object obj = ResourceManager.GetObject("CenterText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -200,9 +448,104 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
+        internal static string CertificateTip {
+            get {
+                return ResourceManager.GetString("CertificateTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap CompletedStamp {
+            get {
+                object obj = ResourceManager.GetObject("CompletedStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ConfidentialStamp {
+            get {
+                object obj = ResourceManager.GetObject("ConfidentialStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ConfidentialWatermark {
+            get {
+                object obj = ResourceManager.GetObject("ConfidentialWatermark", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap CustomLayout {
+            get {
+                object obj = ResourceManager.GetObject("CustomLayout", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
         internal static string CustomLayoutTip {
             get {
                 return ResourceManager.GetString("CustomLayoutTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string CustomScale {
+            get {
+                return ResourceManager.GetString("CustomScale", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Deactivate {
+            get {
+                object obj = ResourceManager.GetObject("Deactivate", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string Deactivate_ScreenTipText {
+            get {
+                return ResourceManager.GetString("Deactivate_ScreenTipText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string Deactivate_ScreenTipTitle {
+            get {
+                return ResourceManager.GetString("Deactivate_ScreenTipTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string Deactivate_Title {
+            get {
+                return ResourceManager.GetString("Deactivate_Title", resourceCulture);
             }
         }
         
@@ -221,6 +564,15 @@ namespace TeltaDex.Properties {
         internal static string DecryptPage_DestinationSuffix {
             get {
                 return ResourceManager.GetString("DecryptPage_DestinationSuffix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string DecryptPage_PasswordBanner {
+            get {
+                return ResourceManager.GetString("DecryptPage_PasswordBanner", resourceCulture);
             }
         }
         
@@ -261,6 +613,16 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap DepartmentalStamp {
+            get {
+                object obj = ResourceManager.GetObject("DepartmentalStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string DestinationColumnDescription {
@@ -279,11 +641,51 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap DisableAllPermissions16 {
+            get {
+                object obj = ResourceManager.GetObject("DisableAllPermissions16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap DraftStamp {
+            get {
+                object obj = ResourceManager.GetObject("DraftStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap EditActionClip {
+            get {
+                object obj = ResourceManager.GetObject("EditActionClip", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string EmfFormat {
             get {
                 return ResourceManager.GetString("EmfFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap EnableAllPermissions16 {
+            get {
+                object obj = ResourceManager.GetObject("EnableAllPermissions16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -480,6 +882,15 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
+        internal static string Error_InvalidActionClip {
+            get {
+                return ResourceManager.GetString("Error_InvalidActionClip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
         internal static string Error_InvalidCertificate {
             get {
                 return ResourceManager.GetString("Error_InvalidCertificate", resourceCulture);
@@ -537,6 +948,26 @@ namespace TeltaDex.Properties {
         internal static string ExifFormat {
             get {
                 return ResourceManager.GetString("ExifFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ExperimentalStamp {
+            get {
+                object obj = ResourceManager.GetObject("ExperimentalStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ExpiredStamp {
+            get {
+                object obj = ResourceManager.GetObject("ExpiredStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -742,6 +1173,15 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
+        internal static string FileFormat_PFX {
+            get {
+                return ResourceManager.GetString("FileFormat_PFX", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
         internal static string FileFormat_PlainText {
             get {
                 return ResourceManager.GetString("FileFormat_PlainText", resourceCulture);
@@ -776,11 +1216,99 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string FileNotIncluded {
+            get {
+                return ResourceManager.GetString("FileNotIncluded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FinalStamp {
+            get {
+                object obj = ResourceManager.GetObject("FinalStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string FindingCompleted {
+            get {
+                return ResourceManager.GetString("FindingCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FitToScreenButtonDisabled {
+            get {
+                object obj = ResourceManager.GetObject("FitToScreenButtonDisabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FitToScreenButtonHovered {
+            get {
+                object obj = ResourceManager.GetObject("FitToScreenButtonHovered", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FitToScreenButtonNormal {
+            get {
+                object obj = ResourceManager.GetObject("FitToScreenButtonNormal", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FitToScreenButtonPressed {
+            get {
+                object obj = ResourceManager.GetObject("FitToScreenButtonPressed", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap FontColor {
             get {
                 object obj = ResourceManager.GetObject("FontColor", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ForCommentStamp {
+            get {
+                object obj = ResourceManager.GetObject("ForCommentStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ForPublicReleaseStamp {
+            get {
+                object obj = ResourceManager.GetObject("ForPublicReleaseStamp", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -813,6 +1341,16 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Help {
+            get {
+                object obj = ResourceManager.GetObject("Help", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string IcoFormat {
@@ -836,6 +1374,16 @@ namespace TeltaDex.Properties {
         internal static string IdColumnName {
             get {
                 return ResourceManager.GetString("IdColumnName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Image {
+            get {
+                object obj = ResourceManager.GetObject("Image", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -949,11 +1497,31 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap LowerLeftImage {
+            get {
+                object obj = ResourceManager.GetObject("LowerLeftImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string LowerLeftLayoutTip {
             get {
                 return ResourceManager.GetString("LowerLeftLayoutTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap LowerLeftText {
+            get {
+                object obj = ResourceManager.GetObject("LowerLeftText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -967,6 +1535,26 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap LowerLeftToUpperRightText {
+            get {
+                object obj = ResourceManager.GetObject("LowerLeftToUpperRightText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap LowerMiddleImage {
+            get {
+                object obj = ResourceManager.GetObject("LowerMiddleImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string LowerMiddleLayoutTip {
@@ -976,11 +1564,41 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap LowerMiddleText {
+            get {
+                object obj = ResourceManager.GetObject("LowerMiddleText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap LowerRightImage {
+            get {
+                object obj = ResourceManager.GetObject("LowerRightImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string LowerRightLayoutTip {
             get {
                 return ResourceManager.GetString("LowerRightLayoutTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap LowerRightText {
+            get {
+                object obj = ResourceManager.GetObject("LowerRightText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -1228,6 +1846,15 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MetadataPage_ActionName {
+            get {
+                return ResourceManager.GetString("MetadataPage_ActionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap MoveDown {
@@ -1243,6 +1870,46 @@ namespace TeltaDex.Properties {
         internal static System.Drawing.Bitmap MoveUp {
             get {
                 object obj = ResourceManager.GetObject("MoveUp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NextButtonDisabled {
+            get {
+                object obj = ResourceManager.GetObject("NextButtonDisabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NextButtonHovered {
+            get {
+                object obj = ResourceManager.GetObject("NextButtonHovered", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NextButtonNormal {
+            get {
+                object obj = ResourceManager.GetObject("NextButtonNormal", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NextButtonPressed {
+            get {
+                object obj = ResourceManager.GetObject("NextButtonPressed", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -1266,6 +1933,52 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NotForPublicReleaseStamp {
+            get {
+                object obj = ResourceManager.GetObject("NotForPublicReleaseStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string OK {
+            get {
+                return ResourceManager.GetString("OK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string OnAllPages {
+            get {
+                return ResourceManager.GetString("OnAllPages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string OnEvenPages {
+            get {
+                return ResourceManager.GetString("OnEvenPages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string OnOddPages {
+            get {
+                return ResourceManager.GetString("OnOddPages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string OutputFolderHistoryDropDown_FolderDoesNotExist {
@@ -1280,6 +1993,16 @@ namespace TeltaDex.Properties {
         internal static string OverlayTip {
             get {
                 return ResourceManager.GetString("OverlayTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap PaidStamp {
+            get {
+                object obj = ResourceManager.GetObject("PaidStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -1320,6 +2043,16 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Preview {
+            get {
+                object obj = ResourceManager.GetObject("Preview", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string Previewer_NumberOfPagesTemplate {
@@ -1334,6 +2067,64 @@ namespace TeltaDex.Properties {
         internal static string Previewer_Zero {
             get {
                 return ResourceManager.GetString("Previewer_Zero", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string PreviewerTip {
+            get {
+                return ResourceManager.GetString("PreviewerTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string PreviewStamp {
+            get {
+                return ResourceManager.GetString("PreviewStamp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap PreviousButtonDisabled {
+            get {
+                object obj = ResourceManager.GetObject("PreviousButtonDisabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap PreviousButtonHovered {
+            get {
+                object obj = ResourceManager.GetObject("PreviousButtonHovered", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap PreviousButtonNormal {
+            get {
+                object obj = ResourceManager.GetObject("PreviousButtonNormal", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap PreviousButtonPressed {
+            get {
+                object obj = ResourceManager.GetObject("PreviousButtonPressed", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -1365,11 +2156,30 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ReceivedStamp {
+            get {
+                object obj = ResourceManager.GetObject("ReceivedStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string RecentImagesCategory {
             get {
                 return ResourceManager.GetString("RecentImagesCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string RecentUsed {
+            get {
+                return ResourceManager.GetString("RecentUsed", resourceCulture);
             }
         }
         
@@ -1394,10 +2204,88 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap RejectedStamp {
+            get {
+                object obj = ResourceManager.GetObject("RejectedStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap Remove {
             get {
                 object obj = ResourceManager.GetObject("Remove", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Remove16 {
+            get {
+                object obj = ResourceManager.GetObject("Remove16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ReviewedStamp {
+            get {
+                object obj = ResourceManager.GetObject("ReviewedStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap RevisedStamp {
+            get {
+                object obj = ResourceManager.GetObject("RevisedStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Scale {
+            get {
+                object obj = ResourceManager.GetObject("Scale", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Search {
+            get {
+                object obj = ResourceManager.GetObject("Search", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SearchingFolder {
+            get {
+                return ResourceManager.GetString("SearchingFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SecurityPage_CertificatePassword {
+            get {
+                return ResourceManager.GetString("SecurityPage_CertificatePassword", resourceCulture);
             }
         }
         
@@ -1438,6 +2326,24 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SecurityTypeTip {
+            get {
+                return ResourceManager.GetString("SecurityTypeTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SellanexException_Detail {
+            get {
+                return ResourceManager.GetString("SellanexException_Detail", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap SendFeedback {
@@ -1464,6 +2370,24 @@ namespace TeltaDex.Properties {
             get {
                 object obj = ResourceManager.GetObject("Sign", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SignatureName {
+            get {
+                return ResourceManager.GetString("SignatureName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SignatureName_ScreenTip {
+            get {
+                return ResourceManager.GetString("SignatureName_ScreenTip", resourceCulture);
             }
         }
         
@@ -1603,6 +2527,26 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap SoldStamp {
+            get {
+                object obj = ResourceManager.GetObject("SoldStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap SortActionClips {
+            get {
+                object obj = ResourceManager.GetObject("SortActionClips", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string SourceColumnDescription {
@@ -1617,6 +2561,60 @@ namespace TeltaDex.Properties {
         internal static string SourceColumnName {
             get {
                 return ResourceManager.GetString("SourceColumnName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SplitPage_SplitAt {
+            get {
+                return ResourceManager.GetString("SplitPage_SplitAt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SplitPage_SplitAtEveryNPage {
+            get {
+                return ResourceManager.GetString("SplitPage_SplitAtEveryNPage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string SplitPage_SplitAtEveryNPageTip {
+            get {
+                return ResourceManager.GetString("SplitPage_SplitAtEveryNPageTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string Splitting {
+            get {
+                return ResourceManager.GetString("Splitting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string StampAsBackgroundTip {
+            get {
+                return ResourceManager.GetString("StampAsBackgroundTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string StampPage_Image {
+            get {
+                return ResourceManager.GetString("StampPage_Image", resourceCulture);
             }
         }
         
@@ -1929,6 +2927,26 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap TopSecretStamp {
+            get {
+                object obj = ResourceManager.GetObject("TopSecretStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap TopSecretWatermark {
+            get {
+                object obj = ResourceManager.GetObject("TopSecretWatermark", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string TrialEditionSuffix {
@@ -2001,11 +3019,59 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Unlock {
+            get {
+                object obj = ResourceManager.GetObject("Unlock", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string UnlockFeatureTip {
+            get {
+                return ResourceManager.GetString("UnlockFeatureTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string UnlockPage_ActionName {
+            get {
+                return ResourceManager.GetString("UnlockPage_ActionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UpperLeftImage {
+            get {
+                object obj = ResourceManager.GetObject("UpperLeftImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string UpperLeftLayoutTip {
             get {
                 return ResourceManager.GetString("UpperLeftLayoutTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UpperLeftText {
+            get {
+                object obj = ResourceManager.GetObject("UpperLeftText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -2019,11 +3085,51 @@ namespace TeltaDex.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UpperLeftToLowerRightText {
+            get {
+                object obj = ResourceManager.GetObject("UpperLeftToLowerRightText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UpperMiddleImage {
+            get {
+                object obj = ResourceManager.GetObject("UpperMiddleImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
         internal static string UpperMiddleLayoutTip {
             get {
                 return ResourceManager.GetString("UpperMiddleLayoutTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UpperMiddleText {
+            get {
+                object obj = ResourceManager.GetObject("UpperMiddleText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UpperRightImage {
+            get {
+                object obj = ResourceManager.GetObject("UpperRightImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -2039,10 +3145,49 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap UpperRightText {
+            get {
+                object obj = ResourceManager.GetObject("UpperRightText", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UrgentStamp {
+            get {
+                object obj = ResourceManager.GetObject("UrgentStamp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap UrgentWatermark {
+            get {
+                object obj = ResourceManager.GetObject("UrgentWatermark", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap Warning {
             get {
                 object obj = ResourceManager.GetObject("Warning", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string WatermarkAsForegroundTip {
+            get {
+                return ResourceManager.GetString("WatermarkAsForegroundTip", resourceCulture);
             }
         }
         
@@ -2094,9 +3239,45 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
+        internal static string WatermarkPage_Background {
+            get {
+                return ResourceManager.GetString("WatermarkPage_Background", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string WatermarkPage_BackgroundTip {
+            get {
+                return ResourceManager.GetString("WatermarkPage_BackgroundTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
         internal static string WatermarkPage_Degree {
             get {
                 return ResourceManager.GetString("WatermarkPage_Degree", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string WatermarkPage_Foreground {
+            get {
+                return ResourceManager.GetString("WatermarkPage_Foreground", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string WatermarkPage_ForegroundTip {
+            get {
+                return ResourceManager.GetString("WatermarkPage_ForegroundTip", resourceCulture);
             }
         }
         
@@ -2313,6 +3494,95 @@ namespace TeltaDex.Properties {
         internal static string WmfFormat {
             get {
                 return ResourceManager.GetString("WmfFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string XmlFormat {
+            get {
+                return ResourceManager.GetString("XmlFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomInButtonDisabled {
+            get {
+                object obj = ResourceManager.GetObject("ZoomInButtonDisabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomInButtonHovered {
+            get {
+                object obj = ResourceManager.GetObject("ZoomInButtonHovered", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomInButtonNormal {
+            get {
+                object obj = ResourceManager.GetObject("ZoomInButtonNormal", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomInButtonPressed {
+            get {
+                object obj = ResourceManager.GetObject("ZoomInButtonPressed", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomOutButtonDisabled {
+            get {
+                object obj = ResourceManager.GetObject("ZoomOutButtonDisabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomOutButtonHovered {
+            get {
+                object obj = ResourceManager.GetObject("ZoomOutButtonHovered", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomOutButtonNormal {
+            get {
+                object obj = ResourceManager.GetObject("ZoomOutButtonNormal", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ZoomOutButtonPressed {
+            get {
+                object obj = ResourceManager.GetObject("ZoomOutButtonPressed", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
     }
