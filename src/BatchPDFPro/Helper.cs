@@ -14,9 +14,9 @@ namespace BatchPDFPro {
     using System.Globalization;
     using System.Security.Cryptography;
 
-    using PdfSharp;
-    using PdfSharp.Pdf;
-    using PdfSharp.Drawing;
+    using PdfSharpCore;
+    using PdfSharpCore.Pdf;
+    using PdfSharpCore.Drawing;
 
     using System.Xml;
     using ZetaLongPaths;

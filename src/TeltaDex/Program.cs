@@ -23,6 +23,8 @@ namespace TeltaDex
             
             #endregion
 
+            PdfSharpCore.Fonts.GlobalFontSettings.FontResolver = new PdfSharp.Gdi.SystemFontResolver();
+
             // Both calls must precede the first form.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);

@@ -1,8 +1,8 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using NLog;
-using PdfSharp.Fonts;
-using PdfSharp.Pdf.IO;
+using PdfSharpCore.Fonts;
+using PdfSharpCore.Pdf.IO;
 using SmartThreadPoolLib;
 using System;
 using System.Diagnostics;

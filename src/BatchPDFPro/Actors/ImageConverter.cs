@@ -45,7 +45,7 @@ namespace BatchPDFPro.Actors
             }
             else
             {
-                var pdfDocument = new PdfSharp.Pdf.PdfDocument();
+                var pdfDocument = new PdfSharpCore.Pdf.PdfDocument();
                 ImageToPdfConverter.ImageToPdfPage(pdfDocument, source);
 
                 using (var pdfStream = IoUtils.OpenWrite(destination))

@@ -1,7 +1,7 @@
 using BatchPDFPro.ErrorHandling;
 using BatchPDFPro.Properties;
 using BatchPDFPro.Utilities;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 
 namespace BatchPDFPro.ClassExtensions
 {

@@ -4,8 +4,8 @@ using System.Drawing.Drawing2D;
 using BatchPDFPro.SellanexRibbonPages;
 using BatchPDFPro.Utilities;
 using iTextSharp.text.pdf;
-using PdfSharp.Drawing;
-using XMatrix = PdfSharp.Drawing.XMatrix;
+using PdfSharpCore.Drawing;
+using XMatrix = PdfSharpCore.Drawing.XMatrix;
 
 namespace BatchPDFPro.Layout
 {

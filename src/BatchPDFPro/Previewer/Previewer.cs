@@ -4,7 +4,7 @@ using BatchPDFPro.Controls;
 using BatchPDFPro.Utilities;
 
 using PdfSharp.Forms;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 
 using System;
 using System.Windows.Forms;

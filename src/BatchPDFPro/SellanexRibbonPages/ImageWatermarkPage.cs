@@ -7,7 +7,7 @@ using BatchPDFPro.SellanexDropDown;
 using BatchPDFPro.SellanexGrid;
 using BatchPDFPro.Utilities;
 using Elegant.Ui;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;

@@ -6,13 +6,13 @@ using System.IO;
 using System.Linq;
 
 using Elegant.Ui;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 using PdfSharp.Forms;
 
 using BatchPDFPro.Previewer;
 using BatchPDFPro.Layout;
 using BatchPDFPro.Utilities;
-using PdfSharp.Pdf;
+using PdfSharpCore.Pdf;
 using BatchPDFPro.Core;
 
 namespace BatchPDFPro.SellanexRibbonPages

@@ -137,8 +137,8 @@ namespace BatchPDFPro.SellanexRibbonPages
 				{
 					Text = new Text
 					{
-						Font = new PdfSharp.Drawing.XFont("Arial", FontSize, PdfSharp.Drawing.XFontStyle.Regular),
-						FontColor = PdfSharp.Drawing.XColor.FromKnownColor(PdfSharp.Drawing.XKnownColor.Black),
+						Font = new PdfSharpCore.Drawing.XFont("Arial", FontSize, PdfSharpCore.Drawing.XFontStyle.Regular),
+						FontColor = PdfSharpCore.Drawing.XColor.FromKnownColor(PdfSharpCore.Drawing.XKnownColor.Black),
 						String = _signatureText.Text.Trim() + Environment.NewLine + Date
 					},
 					Interval = 10,
@@ -695,12 +695,12 @@ namespace BatchPDFPro.SellanexRibbonPages
 			Global.MainWindow.Previewer.VisibleChanged += (sender, e) => _preview.Pressed = Global.MainWindow.Previewer.Visible;
 		}
 
-		private PdfSharp.Drawing.XImage SignatureImage
+		private PdfSharpCore.Drawing.XImage SignatureImage
 		{
 			get
 			{
 				// The image is loaded from disk on every read, including every preview render.
-				return string.IsNullOrEmpty(_customImageFile) ? null : PdfSharp.Drawing.XImage.FromFile(_customImageFile);
+				return string.IsNullOrEmpty(_customImageFile) ? null : PdfSharpCore.Drawing.XImage.FromFile(_customImageFile);
 			}
 		}
 		
@@ -811,7 +811,7 @@ namespace BatchPDFPro.SellanexRibbonPages
 			Global.MainWindow.UpdateRibbon();
 		}
 
-		private void RenderPage(PdfSharp.Drawing.XGraphics gfx)
+		private void RenderPage(PdfSharpCore.Drawing.XGraphics gfx)
 		{
 			SharpHelper.AddTextAndImageToXGraphics(gfx, Appearance, SignatureLayout);
 		}

@@ -5,7 +5,7 @@ using BatchPDFPro.Actors.Markers;
 using BatchPDFPro.Controls;
 using BatchPDFPro.Properties;
 using BatchPDFPro.Utilities;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

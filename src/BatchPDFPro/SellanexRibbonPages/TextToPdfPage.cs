@@ -9,7 +9,7 @@ using BatchPDFPro.Properties;
 using BatchPDFPro.SellanexGrid;
 using BatchPDFPro.Utilities;
 using Image = System.Drawing.Image;
-using PageFormat = MigraDoc.DocumentObjectModel.PageFormat;
+using PageFormat = MigraDocCore.DocumentObjectModel.PageFormat;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {
@@ -112,14 +112,14 @@ namespace BatchPDFPro.SellanexRibbonPages
         /// Reading this pulls colours from the gallery and overwrites _colorName with the name of
         /// the colour returned. A hovered colour wins over the selected one.
         /// </summary>
-        MigraDoc.DocumentObjectModel.Color TextFontColor
+        MigraDocCore.DocumentObjectModel.Color TextFontColor
         {
             get
             {
                 UpdateFontColor();
                 Color color = _hoverColor == Color.Empty ? _selectedColor : _hoverColor;
                 _colorName = color.Name;
-                return new MigraDoc.DocumentObjectModel.Color(color.R, color.G, color.B);
+                return new MigraDocCore.DocumentObjectModel.Color(color.R, color.G, color.B);
             }
         }
 
@@ -325,7 +325,7 @@ namespace BatchPDFPro.SellanexRibbonPages
             _fontSize.Text = info.GetAttribute(_fontSizeAttr);
             // Clips without an Encoding attribute load with an empty encoding.
             _encoding.Text = info.HasAttribute(_encodingAttr) ? info.GetAttribute(_encodingAttr) : string.Empty;
-            PdfSharp.Drawing.XColor color = Helper.StringToXColor(info.GetAttribute(_fontColorAttr));
+            PdfSharpCore.Drawing.XColor color = Helper.StringToXColor(info.GetAttribute(_fontColorAttr));
             // ChangeSelectedColor leaves this name alone, but the next read of TextFontColor
             // replaces it.
             _colorName = info.GetAttribute(_fontColorNameAttr);
@@ -344,7 +344,7 @@ namespace BatchPDFPro.SellanexRibbonPages
             info.SetAttribute(_encodingAttr, this._encoding.Text.Trim());
 
             // Read the colour before writing its name, because the getter refreshes _colorName.
-            MigraDoc.DocumentObjectModel.Color color = TextFontColor;
+            MigraDocCore.DocumentObjectModel.Color color = TextFontColor;
             info.SetAttribute(_fontColorAttr, Helper.RGBToString(color.R, color.G, color.B));
             info.SetAttribute(_fontColorNameAttr, _colorName);
 

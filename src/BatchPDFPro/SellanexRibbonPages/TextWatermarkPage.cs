@@ -7,7 +7,7 @@ using BatchPDFPro.Layout;
 using BatchPDFPro.Utilities;
 using BatchPDFPro.Properties;
 using Elegant.Ui;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 using ZetaLongPaths;
 using Color = System.Drawing.Color;
 using Environment = System.Environment;
@@ -91,7 +91,7 @@ namespace BatchPDFPro.SellanexRibbonPages
 				float fontSize = WatermarkFontSize;
 
 				XFontStyle fontStyle = Helper.GetAvailableFontStyle(fontFamily);
-				var options = new XPdfFontOptions(PdfSharp.Pdf.PdfFontEmbedding.Default);
+				var options = new XPdfFontOptions(PdfSharpCore.Pdf.PdfFontEmbedding.Default);
 				XFont font;
 				try
 				{

@@ -2,7 +2,7 @@ using BatchPDFPro.ClassExtensions;
 using BatchPDFPro.Layout;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 using System;
 using System.Drawing;
 using System.IO;
@@ -150,7 +150,7 @@ namespace BatchPDFPro.Utilities
         public static void DrawTextToXGraphicsWithTextFormatter(XGraphics gfx, Text text)
         {
             var brush = new XSolidBrush(text.FontColor);
-            var textFormatter = new PdfSharp.Drawing.Layout.XTextFormatter(gfx);
+            var textFormatter = new PdfSharpCore.Drawing.Layout.XTextFormatter(gfx);
             // An unbounded rectangle means the width never forces a wrap.
             var rect = new XRect(0, 0, double.MaxValue, double.MaxValue);
             textFormatter.DrawString(text.String, text.Font, brush, rect, XStringFormats.TopLeft);
@@ -206,7 +206,7 @@ namespace BatchPDFPro.Utilities
 
             // The PdfSharp font descriptor cache is cleared before collecting so that its entries
             // can be reclaimed.
-            PdfSharp.Fonts.FontDescriptorStock.Global.Clear();
+            PdfSharpCore.Fonts.FontDescriptorStock.Global.Clear();
             Helper.CollectGarbage();
         }
 

@@ -2,7 +2,7 @@ using BatchPDFPro.Actors;
 using BatchPDFPro.Layout;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 using Font = System.Drawing.Font;
 
 namespace BatchPDFPro.Utilities

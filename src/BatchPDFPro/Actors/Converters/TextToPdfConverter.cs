@@ -1,9 +1,9 @@
 using System;
 using System.IO;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.Rendering;
-using Font = MigraDoc.DocumentObjectModel.Font;
-using Underline = MigraDoc.DocumentObjectModel.Underline;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.Rendering;
+using Font = MigraDocCore.DocumentObjectModel.Font;
+using Underline = MigraDocCore.DocumentObjectModel.Underline;
 
 namespace BatchPDFPro.Actors.Converters
 {
@@ -58,10 +58,10 @@ namespace BatchPDFPro.Actors.Converters
 			this.Unicode = true;
 		}
 
-		private MigraDoc.DocumentObjectModel.Document CreateDocument()
+		private MigraDocCore.DocumentObjectModel.Document CreateDocument()
 		{
 			// Each MigraDoc document needs at least one section.
-			MigraDoc.DocumentObjectModel.Document document = new MigraDoc.DocumentObjectModel.Document();
+			MigraDocCore.DocumentObjectModel.Document document = new MigraDocCore.DocumentObjectModel.Document();
 			Section section = document.AddSection();
 			section.PageSetup.PageFormat = PageFormat;
 			DefineFontStyle(document);
@@ -93,7 +93,7 @@ namespace BatchPDFPro.Actors.Converters
 			return document;
 		}
 
-		private void DefineFontStyle(MigraDoc.DocumentObjectModel.Document document)
+		private void DefineFontStyle(MigraDocCore.DocumentObjectModel.Document document)
 		{
 			Style bodyStyle = document.Styles["Normal"];
 			// An uninstalled FontName falls back to Arial.
@@ -117,12 +117,12 @@ namespace BatchPDFPro.Actors.Converters
 			bodyStyle.Font.Color = FontColor;
 		}
 
-		public PdfSharp.Pdf.PdfDocument Convert()
+		public PdfSharpCore.Pdf.PdfDocument Convert()
 		{
 			Document doc = CreateDocument();
 
 			// Unicode is always true in the constructor.
-			PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(Unicode, PdfSharp.Pdf.PdfFontEmbedding.Default) { Document = doc };
+			PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(Unicode, PdfSharpCore.Pdf.PdfFontEmbedding.Default) { Document = doc };
 			pdfRenderer.RenderDocument();
 			return pdfRenderer.PdfDocument;
 		}

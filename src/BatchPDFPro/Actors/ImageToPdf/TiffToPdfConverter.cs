@@ -1,6 +1,6 @@
 using System.Drawing;
 using BatchPDFPro.Utilities;
-using PdfSharp.Pdf;
+using PdfSharpCore.Pdf;
 
 namespace BatchPDFPro.Actors.ImageToPdf
 {

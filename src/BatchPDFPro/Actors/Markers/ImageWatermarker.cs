@@ -1,5 +1,5 @@
 using BatchPDFPro.Utilities;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 
 namespace BatchPDFPro.Actors.Markers
 {

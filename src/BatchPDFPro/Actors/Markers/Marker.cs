@@ -4,8 +4,8 @@ using BatchPDFPro.SellanexRibbonPages;
 using BatchPDFPro.Utilities;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 
 namespace BatchPDFPro.Actors.Markers
 {

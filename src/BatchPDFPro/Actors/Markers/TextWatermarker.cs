@@ -30,12 +30,12 @@ namespace BatchPDFPro.Actors.Markers
 		}
 
 
-		protected override PdfSharp.Drawing.XSize ElementSize
+		protected override PdfSharpCore.Drawing.XSize ElementSize
 		{
 			get { return WaterText.CalculateSize(ReplaceTitle(WaterText.String)); }
 		}
 
-		protected override void AddMark(PdfSharp.Drawing.XGraphics gfx)
+		protected override void AddMark(PdfSharpCore.Drawing.XGraphics gfx)
 		{
 			SharpHelper.DrawTextToXGraphics(gfx, WaterText, ReplaceTitle);
 		}
