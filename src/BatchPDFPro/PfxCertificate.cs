@@ -22,7 +22,8 @@ namespace BatchPDFPro
         private void ProcessCert()
         {
             string alias = null;
-            var pfx = new Pkcs12Store(_input, _password.ToCharArray());
+            var pfx = new Pkcs12StoreBuilder().Build();
+            pfx.Load(_input, _password.ToCharArray());
             IEnumerator enumerator = pfx.Aliases.GetEnumerator();
             //Go through the alias aand find the private key alias
             while (enumerator.MoveNext())

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.util;
 using System.Windows.Forms;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -64,7 +65,7 @@ namespace TeltaDex
 			}
 
 			_outputStream = ZlpIOHelper.CreateFile(_path);
-			_bookmarks = new List<Dictionary<string, object>>();
+			_bookmarks = new List<INullValueDictionary<string, object>>();
 			_totalNumOfPages = 0;
 		}
 
@@ -102,13 +103,13 @@ namespace TeltaDex
 				{
 					var namedDes = PdfPageRearranger.GetNamedDestinations(reader);
 
-					IList<Dictionary<string, object>> bookmark = SimpleBookmark.GetBookmark(reader);
+					IList<INullValueDictionary<string, object>> bookmark = SimpleBookmark.GetBookmark(reader);
 
 					var bookmarks = PdfPageRearranger.ProcessBookmarks(bookmark, namedDes, 1, num, _totalNumOfPages);
 
 					if (bookmarks != null && bookmarks.Count > 0)
 					{
-						foreach (Dictionary<string, object> dic in bookmarks)
+						foreach (INullValueDictionary<string, object> dic in bookmarks)
 						{
 							_bookmarks.Add(dic);
 						}
@@ -151,7 +152,7 @@ namespace TeltaDex
 		string _path;
 		Document _document;
 		FileStream _outputStream;
-		IList<Dictionary<string, object>> _bookmarks;
+		IList<INullValueDictionary<string, object>> _bookmarks;
 		int _totalNumOfPages;
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.util;
 using iTextSharp.text.pdf;
 
 namespace BatchPDFPro.Actors
@@ -10,7 +11,7 @@ namespace BatchPDFPro.Actors
 	/// </summary>
 	internal static class PdfPageRearranger
 	{
-		static string GetPageString(Dictionary<String, Object> map, Dictionary<String, String> destinations)
+		static string GetPageString(INullValueDictionary<String, Object> map, Dictionary<String, String> destinations)
 		{
 			String page = (map.ContainsKey("Page") ? (String)map["Page"] : null);
 
@@ -51,7 +52,7 @@ namespace BatchPDFPro.Actors
 		/// Bookmarks with no action, or with any action but GoTo, are always kept. A GoTo is
 		/// dropped when its page is outside from..to, and an unparsable page counts as 0.
 		/// </summary>
-		static Boolean CheckHit(Dictionary<string, object> map, Dictionary<string, string> destinations, int from, int to)
+		static Boolean CheckHit(INullValueDictionary<string, object> map, Dictionary<string, string> destinations, int from, int to)
 		{
 			Boolean keep = true;
 			String action = "Action";
@@ -79,7 +80,7 @@ namespace BatchPDFPro.Actors
 		/// </summary>
 		public static Dictionary<String, String> GetNamedDestinations(PdfReader reader)
 		{
-			Dictionary<String, String> outVal = SimpleNamedDestination.GetNamedDestination(reader, false);
+			Dictionary<String, String> outVal = new Dictionary<String, String>(SimpleNamedDestination.GetNamedDestination(reader, false));
 			foreach (KeyValuePair<string, string> kvp in SimpleNamedDestination.GetNamedDestination(reader, true))
 			{
 				outVal.Add(kvp.Key, kvp.Value);
@@ -87,7 +88,7 @@ namespace BatchPDFPro.Actors
 			return outVal;
 		}
 
-		static void ShiftBookmarkNode(ref Dictionary<string, object> node, Dictionary<string, string> destinations, int shiftOffset)
+		static void ShiftBookmarkNode(ref INullValueDictionary<string, object> node, Dictionary<string, string> destinations, int shiftOffset)
 		{
 			String page = GetPageString(node, destinations);
 			int pageNo = GetPageNo(ref page);
@@ -101,7 +102,7 @@ namespace BatchPDFPro.Actors
 			node.Remove("Named");
 		}
 
-		public static IList<Dictionary<String, Object>> ProcessBookmarks(IList<Dictionary<String, Object>> list, Dictionary<String, String> destinations,
+		public static IList<INullValueDictionary<String, Object>> ProcessBookmarks(IList<INullValueDictionary<String, Object>> list, Dictionary<String, String> destinations,
 			int from, int to, int shiftOffset)
 		{
 
@@ -114,10 +115,10 @@ namespace BatchPDFPro.Actors
 			for (int size = list.Count, i = 0; i < size; i++)
 			{
 				int realIndex = i + shift;
-				Dictionary<String, Object> node = list[realIndex];
+				INullValueDictionary<String, Object> node = list[realIndex];
 				Boolean keep = CheckHit(node, destinations, from, to);
 
-				IList<Dictionary<String, Object>> kids = (node.ContainsKey("Kids") ? (IList<Dictionary<String, Object>>)node["Kids"] : null);
+				IList<INullValueDictionary<String, Object>> kids = (node.ContainsKey("Kids") ? (IList<INullValueDictionary<String, Object>>)node["Kids"] : null);
 				if (kids != null)
 				{
 					// Kids are processed first, so any promoted below are already filtered and

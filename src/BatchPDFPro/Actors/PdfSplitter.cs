@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.util;
 using BatchPDFPro.Utilities;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -85,10 +86,10 @@ namespace BatchPDFPro.Actors
 						// copied.
 						Dictionary<String, String> namedDestinations = PdfPageRearranger.GetNamedDestinations(reader);
 						// get all of the root outlines
-						IList<Dictionary<String, Object>> outlines = SimpleBookmark.GetBookmark(reader);
+						IList<INullValueDictionary<String, Object>> outlines = SimpleBookmark.GetBookmark(reader);
 						// shift all of the page references
 						// so that the pages 5-7 are shifted to 1-3.
-						IList<Dictionary<String, Object>> postExtract = PdfPageRearranger.ProcessBookmarks(outlines, namedDestinations, startIndex, endIndex, 1 - startIndex);
+						IList<INullValueDictionary<String, Object>> postExtract = PdfPageRearranger.ProcessBookmarks(outlines, namedDestinations, startIndex, endIndex, 1 - startIndex);
 						// if there are any root outlines then set them on the writer.
 						if (postExtract != null)
 							writer.Outlines = postExtract;

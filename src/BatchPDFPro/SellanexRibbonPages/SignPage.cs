@@ -24,7 +24,6 @@ using Path = System.IO.Path;
 using ZetaLongPaths;
 using CertifyLevel = BatchPDFPro.Utilities.CertifyLevel;
 using FontStyle = System.Drawing.FontStyle;
-using PdfSharp.Forms.PagePreview;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

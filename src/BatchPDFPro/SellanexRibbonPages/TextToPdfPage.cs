@@ -8,6 +8,7 @@ using BatchPDFPro.FontRelated;
 using BatchPDFPro.Properties;
 using BatchPDFPro.SellanexGrid;
 using BatchPDFPro.Utilities;
+using PdfSharpCore.Drawing;
 using Image = System.Drawing.Image;
 using PageFormat = MigraDocCore.DocumentObjectModel.PageFormat;
 

@@ -91,7 +91,7 @@ namespace BatchPDFPro.SellanexRibbonPages
 				float fontSize = WatermarkFontSize;
 
 				XFontStyle fontStyle = Helper.GetAvailableFontStyle(fontFamily);
-				var options = new XPdfFontOptions(PdfSharpCore.Pdf.PdfFontEmbedding.Default);
+				var options = new XPdfFontOptions(PdfSharpCore.Pdf.PdfFontEncoding.WinAnsi);
 				XFont font;
 				try
 				{

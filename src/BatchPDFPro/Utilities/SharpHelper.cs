@@ -26,7 +26,7 @@ namespace BatchPDFPro.Utilities
                                     PdfWriter writer,
                                     Stream outputStream,
                                     PdfReader reader,
-                                    Stream inputStream)
+                                    Stream inputStream = null)
         {
             if (document != null)
                 document.Close();
@@ -92,7 +92,7 @@ namespace BatchPDFPro.Utilities
             }
         }
 
-        public static void AddImageToXGraphics(XGraphics gfx, XImage image, SellanexLayout layout)
+        public static void AddImageToXGraphics(this XGraphics gfx, XImage image, SellanexLayout layout)
         {
             // The layout matrix both positions and scales, so the image is drawn at the origin of
             // the transformed space.
@@ -241,23 +241,23 @@ namespace BatchPDFPro.Utilities
                 return new Rectangle(0, 0, 0, 0);
 
             var page = reader.GetPageNRelease(pageNo);
-            var box = GetXBox(page, PdfName.ARTBOX);
+            var box = GetXBox(page, PdfName.Artbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.TRIMBOX);
+            box = GetXBox(page, PdfName.Trimbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.BLEEDBOX);
+            box = GetXBox(page, PdfName.Bleedbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.CROPBOX);
+            box = GetXBox(page, PdfName.Cropbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.MEDIABOX);
+            box = GetXBox(page, PdfName.Mediabox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 

@@ -122,7 +122,7 @@ namespace BatchPDFPro.Actors.Converters
 			Document doc = CreateDocument();
 
 			// Unicode is always true in the constructor.
-			PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(Unicode, PdfSharpCore.Pdf.PdfFontEmbedding.Default) { Document = doc };
+			PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(Unicode) { Document = doc };
 			pdfRenderer.RenderDocument();
 			return pdfRenderer.PdfDocument;
 		}

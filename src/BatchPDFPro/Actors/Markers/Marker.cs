@@ -33,7 +33,7 @@ namespace BatchPDFPro.Actors.Markers
 		protected override void Prepare()
 		{
 			base.Prepare();
-			using (var element = new PdfDocument())
+			using (var element = new PdfSharpCore.Pdf.PdfDocument())
 			{
 				var page = element.AddPage();
 				page.Width = ElementSize.Width;
@@ -88,7 +88,7 @@ namespace BatchPDFPro.Actors.Markers
 				// The layout transform places the element's box on the page, so the template is
 				// drawn at 0,0 in that space.
 				var ctm = Layout.PerformLayoutOnPdfPage(rawPageRect, ElementSize.ToSizeF());
-				draw.Transform(ctm);
+				draw.ConcatCtm(ctm.Elements[0], ctm.Elements[1], ctm.Elements[2], ctm.Elements[3], ctm.Elements[4], ctm.Elements[5]);
 				draw.AddTemplate(newPage, 0, 0);
 			}
 		}
