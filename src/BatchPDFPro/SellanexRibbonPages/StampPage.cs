@@ -6,7 +6,7 @@ using BatchPDFPro.Controls;
 using BatchPDFPro.Properties;
 using BatchPDFPro.Actors.StampManagement;
 using BatchPDFPro.Utilities;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages

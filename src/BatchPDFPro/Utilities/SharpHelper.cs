@@ -2,7 +2,7 @@ using BatchPDFPro.ClassExtensions;
 using BatchPDFPro.Layout;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 using System;
 using System.Drawing;
 using System.IO;
@@ -27,7 +27,7 @@ namespace BatchPDFPro.Utilities
                                     PdfWriter writer,
                                     Stream outputStream,
                                     PdfReader reader,
-                                    Stream inputStream)
+                                    Stream inputStream = null)
         {
             if (document != null)
                 document.Close();
@@ -93,7 +93,7 @@ namespace BatchPDFPro.Utilities
             }
         }
 
-        public static void AddImageToXGraphics(XGraphics gfx, XImage image, SellanexLayout layout)
+        public static void AddImageToXGraphics(this XGraphics gfx, XImage image, SellanexLayout layout)
         {
             // The layout matrix both positions and scales, so the image is drawn at the origin of
             // the transformed space.
@@ -151,7 +151,7 @@ namespace BatchPDFPro.Utilities
         public static void DrawTextToXGraphicsWithTextFormatter(XGraphics gfx, Text text)
         {
             var brush = new XSolidBrush(text.FontColor);
-            var textFormatter = new PdfSharp.Drawing.Layout.XTextFormatter(gfx);
+            var textFormatter = new PdfSharpCore.Drawing.Layout.XTextFormatter(gfx);
             // An unbounded rectangle means the width never forces a wrap.
             var rect = new XRect(0, 0, double.MaxValue, double.MaxValue);
             textFormatter.DrawString(text.String, text.Font, brush, rect, XStringFormats.TopLeft);
@@ -207,7 +207,7 @@ namespace BatchPDFPro.Utilities
 
             // The PdfSharp font descriptor cache is cleared before collecting so that its entries
             // can be reclaimed.
-            PdfSharp.Fonts.FontDescriptorStock.Global.Clear();
+            PdfSharpCore.Fonts.FontDescriptorStock.Global.Clear();
             Helper.CollectGarbage();
         }
 
@@ -242,23 +242,23 @@ namespace BatchPDFPro.Utilities
                 return new Rectangle(0, 0, 0, 0);
 
             var page = reader.GetPageNRelease(pageNo);
-            var box = GetXBox(page, PdfName.ARTBOX);
+            var box = GetXBox(page, PdfName.Artbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.TRIMBOX);
+            box = GetXBox(page, PdfName.Trimbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.BLEEDBOX);
+            box = GetXBox(page, PdfName.Bleedbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.CROPBOX);
+            box = GetXBox(page, PdfName.Cropbox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
-            box = GetXBox(page, PdfName.MEDIABOX);
+            box = GetXBox(page, PdfName.Mediabox);
             if (box != null)
                 return GetPageActualSizeWithRotation(reader, pageNo, GetRectFromBox(box));
 
