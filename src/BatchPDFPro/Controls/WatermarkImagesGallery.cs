@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using BatchPDFPro.Properties;
 using BatchPDFPro.Utilities;
 using Elegant.Ui;
+using Button = Elegant.Ui.Button;
+using Control = System.Windows.Forms.Control;
 using ZetaLongPaths;
 
 namespace BatchPDFPro.Controls

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using Elegant.Ui;
 using Control = Elegant.Ui.Control;
+using ComboBox = Elegant.Ui.ComboBox;
 
 namespace BatchPDFPro.FontRelated
 {

@@ -10,6 +10,7 @@ using System;
 using System.Windows.Forms;
 using BatchPDFPro.Properties;
 using System.ComponentModel;
+using Label = System.Windows.Forms.Label;
 
 namespace BatchPDFPro.Previewer
 {

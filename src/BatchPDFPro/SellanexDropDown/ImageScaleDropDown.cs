@@ -6,6 +6,7 @@ using BatchPDFPro.Properties;
 using BatchPDFPro.Utilities;
 using Elegant.Ui;
 using System.Windows.Forms;
+using NumericUpDown = Elegant.Ui.NumericUpDown;
 
 namespace BatchPDFPro.SellanexDropDown
 {
