@@ -8,9 +8,9 @@ using PdfSharp.Drawing;
 
 using System;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using BatchPDFPro.Properties;
 using System.ComponentModel;
-using Label = System.Windows.Forms.Label;
 
 namespace BatchPDFPro.Previewer
 {

@@ -4,9 +4,9 @@ using System.Drawing;
 using System.Linq;
 using BatchPDFPro.Properties;
 using BatchPDFPro.Utilities;
+using NumericUpDown = Elegant.Ui.NumericUpDown;
 using Elegant.Ui;
 using System.Windows.Forms;
-using NumericUpDown = Elegant.Ui.NumericUpDown;
 
 namespace BatchPDFPro.SellanexDropDown
 {
