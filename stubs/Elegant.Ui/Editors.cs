@@ -141,7 +141,7 @@ namespace Elegant.Ui
             get
             {
                 int label = LabelWidth;
-                int height = IsMultiline ? Height : Math.Min(Editor.PreferredSize.Height, Height);
+                int height = IsMultiline ? Height : Math.Min(Math.Max(Editor.PreferredSize.Height, 20), Height);
                 return new Rectangle(label, (Height - height) / 2, Math.Max(Width - label, 10), height);
             }
         }

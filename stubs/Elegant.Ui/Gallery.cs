@@ -406,7 +406,7 @@ namespace Elegant.Ui
             {
                 _gallery = gallery;
                 _popup = popup;
-                SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
+                SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
                 BackColor = SystemColors.Window;
             }
 
