@@ -8,6 +8,7 @@ using PdfSharpCore.Drawing;
 
 using System;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using BatchPDFPro.Properties;
 using System.ComponentModel;
 using TeltaDex;
