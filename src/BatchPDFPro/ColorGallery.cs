@@ -6,7 +6,7 @@ using Elegant.Ui;
 using PJLControls;
 using TeltaDex;
 
-namespace BatchPDFPro {
+namespace BatchPDFPro.Controls {
 	/// <summary>
 	///     Represents a control that allows the user to select a color.
 	/// </summary>

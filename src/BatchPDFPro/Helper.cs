@@ -21,6 +21,7 @@ namespace BatchPDFPro.Utilities {
     using System.Xml;
     using ZetaLongPaths;
     using TeltaDex;
+    using BatchPDFPro.ErrorHandling;
 
     public static class Helper {
         public const string NewLine = "\r\n";

@@ -1,4 +1,5 @@
 using BatchPDFPro.Actors;
+using BatchPDFPro.SellanexRibbonPages;
 
 namespace BatchPDFPro
 {

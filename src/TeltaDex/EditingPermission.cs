@@ -1,16 +1,5 @@
 namespace TeltaDex
 {
-	internal enum EditingPermissionId
-	{
-		None,
-		Assembly,
-		AnotationFormFillIn,
-		FillInOnly,
-		AnnotationOnly,
-		Modify,
-		AllPermission,
-	}
-
 	internal class EditingPermission
 	{
 		#region Fields

@@ -1,12 +1,5 @@
 namespace TeltaDex
 {
-	internal enum PrintingPermissionId
-	{
-		None,
-		DegradedPrinting,
-		Printing
-	}
-
 	internal class PrintingPermission
 	{
 		#region Fields

@@ -1,9 +1,11 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using BatchPDFPro;
+using BatchPDFPro.SellanexRibbonPages;
+using BatchPDFPro.Utilities;
 using NLog;
 using PdfSharpCore.Fonts;
 using PdfSharpCore.Pdf.IO;
-using SmartThreadPoolLib;
 using System;
 using System.Diagnostics;
 using System.IO;

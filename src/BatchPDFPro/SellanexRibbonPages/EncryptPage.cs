@@ -9,6 +9,24 @@ namespace BatchPDFPro.SellanexRibbonPages
 {
 	#region Internal Classes
 
+	internal enum PrintingPermissionId
+	{
+		None,
+		DegradedPrinting,
+		Printing
+	}
+
+	internal enum EditingPermissionId
+	{
+		None,
+		Assembly,
+		AnotationFormFillIn,
+		FillInOnly,
+		AnnotationOnly,
+		Modify,
+		AllPermission,
+	}
+
 	internal class PrintingPermission
 	{
 		public PrintingPermissionId Id;

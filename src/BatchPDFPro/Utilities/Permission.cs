@@ -1,3 +1,4 @@
+using BatchPDFPro.SellanexRibbonPages;
 using iTextSharp.text.pdf;
 
 namespace BatchPDFPro.Utilities
