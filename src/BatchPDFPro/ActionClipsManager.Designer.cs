@@ -1,9 +1,13 @@
+using TeltaDex;
+
 namespace BatchPDFPro
 {
     partial class ActionClipsManager
     {
         #region Fields
         private System.ComponentModel.IContainer components;
+        private ActionClipsGrid.ActionClipOperationToolStrip actionClipOperationToolStrip;
+        private ActionClipsGrid actionClipsGrid;
 
         #endregion
 

@@ -11,8 +11,9 @@ using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using SourceGrid.Cells.Controllers;
 using DevAge.Drawing;
-using DevAge.Drawing.Buffered;
 using Point = System.Drawing.Point;
+using AutoSizeMode = SourceGrid.AutoSizeMode;
+using ColumnHeader = SourceGrid.Cells.ColumnHeader;
 
 namespace BatchPDFPro
 {

@@ -14,6 +14,7 @@ using SourceGrid.Cells.Editors;
 using SourceGrid.Selection;
 using NLog;
 using TeltaDex.Properties;
+using BatchPDFPro;
 
 namespace TeltaDex {
     [ToolboxItem(true)]

@@ -14,6 +14,7 @@ using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using ZetaLongPaths;
+using BatchPDFPro;
 using Button = Elegant.Ui.Button;
 using TextBox = System.Windows.Forms.TextBox;
 using HAlign = System.Drawing.ContentAlignment;
@@ -610,6 +611,10 @@ namespace TeltaDex
         #region Methods
 
         #region Utilities
+        private Button _buyNow;
+        private Button _registerNow;
+        private Button _deactivate;
+
         private void InitializeComponent()
         {
             _buyNow = new Button();

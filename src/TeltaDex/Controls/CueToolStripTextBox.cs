@@ -1,0 +1,40 @@
+using System.Drawing;
+
+namespace System.Windows.Forms
+{
+    /// <summary>
+    /// A tool strip text box that shows a grey hint (CueText) while it is empty and not focused.
+    /// </summary>
+    public class CueToolStripTextBox : ToolStripTextBox
+    {
+        private readonly Label cueLabel = new Label();
+
+        public CueToolStripTextBox()
+        {
+            cueLabel.ForeColor = SystemColors.GrayText;
+            cueLabel.BackColor = TextBox.BackColor;
+            cueLabel.Dock = DockStyle.Fill;
+            cueLabel.Cursor = Cursors.IBeam;
+            cueLabel.Click += (sender, e) => TextBox.Focus();
+            TextBox.Controls.Add(cueLabel);
+            TextBox.TextChanged += (sender, e) => UpdateCue();
+            TextBox.GotFocus += (sender, e) => UpdateCue();
+            TextBox.LostFocus += (sender, e) => UpdateCue();
+        }
+
+        public string CueText
+        {
+            get { return cueLabel.Text; }
+            set
+            {
+                cueLabel.Text = value;
+                UpdateCue();
+            }
+        }
+
+        private void UpdateCue()
+        {
+            cueLabel.Visible = TextBox.TextLength == 0 && !TextBox.Focused;
+        }
+    }
+}
