@@ -1,4 +1,5 @@
 using iTextSharp.text.pdf;
+using TeltaDex;
 
 namespace BatchPDFPro.Utilities
 {
@@ -6,8 +7,8 @@ namespace BatchPDFPro.Utilities
     {
         public bool AllowCopyContent = false;
         public bool AllowScreenReader = false;
-        public PrintingPermissionId PrintingPermission = PrintingPermissionId.NoPrinting;
-        public EditingPermissionId EditingPermission = EditingPermissionId.NoEditing;
+        public PrintingPermissionId PrintingPermission = PrintingPermissionId.None;
+        public EditingPermissionId EditingPermission = EditingPermissionId.None;
 
         /// <summary>
         /// Builds the iTextSharp permission bit mask. With all defaults no flag is set and the
@@ -28,29 +29,31 @@ namespace BatchPDFPro.Utilities
                 // uses ALLOW_DEGRADED_PRINTING.
                 switch (PrintingPermission)
                 {
-                    case PrintingPermissionId.LowResolution:
+                    case PrintingPermissionId.DegradedPrinting:
                         permissions |= PdfWriter.ALLOW_DEGRADED_PRINTING;
                         break;
-                    case PrintingPermissionId.HighResolution:
+                    case PrintingPermissionId.Printing:
                         permissions |= PdfWriter.ALLOW_PRINTING;
                         break;
                 }
 
+                // The editing ids follow the page's list: none, page assembly, form filling and
+                // signing, that and commenting, all except page extraction.
                 // Every editing level above NoEditing includes ALLOW_ASSEMBLY, and each higher
                 // level adds flags on top of the one below.
                 switch (EditingPermission)
                 {
-                    case EditingPermissionId.ManipulatePages:
+                    case EditingPermissionId.Assembly:
                         permissions |= PdfWriter.ALLOW_ASSEMBLY;
                         break;
-                    case EditingPermissionId.FillingInFormFieldsAndSigning:
+                    case EditingPermissionId.AnotationFormFillIn:
                         permissions |= PdfWriter.ALLOW_FILL_IN | PdfWriter.ALLOW_ASSEMBLY;
                         break;
-                    case EditingPermissionId.FillingInFormFieldsAndSigningAndCommenting:
+                    case EditingPermissionId.FillInOnly:
                         permissions |= PdfWriter.ALLOW_FILL_IN | PdfWriter.ALLOW_MODIFY_ANNOTATIONS |
                                        PdfWriter.ALLOW_ASSEMBLY;
                         break;
-                    case EditingPermissionId.AllExceptPageExtraction:
+                    case EditingPermissionId.AnnotationOnly:
                         permissions |= PdfWriter.ALLOW_FILL_IN | PdfWriter.ALLOW_MODIFY_ANNOTATIONS |
                                        PdfWriter.ALLOW_MODIFY_CONTENTS | PdfWriter.ALLOW_ASSEMBLY;
                         break;

@@ -14,14 +14,14 @@ namespace BatchPDFPro.Utilities
 	}
 
 	/// <summary>
-	/// NoChangesAllowed and FormFilling share the value 1, so they cannot be told apart.
-	/// NotCertified is 0.
+	/// The values are iTextSharp's certification levels (PdfSignatureAppearance.NOT_CERTIFIED
+	/// 0 to CERTIFIED_FORM_FILLING_AND_ANNOTATIONS 3).
 	/// </summary>
 	public enum CertifyLevelID
 	{
 		NotCertified,
 		NoChangesAllowed = 1,
-		FormFilling = 1,
+		FormFilling = 2,
 		FormFillingAndAnnotations = 3
 	}
 }
