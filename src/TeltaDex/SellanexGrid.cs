@@ -14,7 +14,10 @@ using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using ZetaLongPaths;
-using BatchPDFPro;
+using BatchPDFPro.Actors;
+using BatchPDFPro.ErrorHandling;
+using BatchPDFPro.Utilities;
+using TeltaDex;
 using Button = Elegant.Ui.Button;
 using TextBox = System.Windows.Forms.TextBox;
 using HAlign = System.Drawing.ContentAlignment;
@@ -23,7 +26,7 @@ using ColumnHeader = SourceGrid.Cells.ColumnHeader;
 using AutoSizeMode = SourceGrid.AutoSizeMode;
 using Cell = SourceGrid.Cells.Cell;
 
-namespace TeltaDex
+namespace BatchPDFPro.SellanexGrid
 {
     [ToolboxItem(true)]
     class SellanexGrid : SellanexGridBase<string>

@@ -1,6 +1,5 @@
 using BatchPDFPro.SellanexRibbonPages;
 using iTextSharp.text.pdf;
-using TeltaDex;
 
 namespace BatchPDFPro.Utilities
 {
