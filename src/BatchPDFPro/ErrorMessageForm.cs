@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using BatchPDFPro.Properties;
 using Elegant.Ui;
 using TeltaDex;
+using BatchPDFPro.Utilities;
 
 namespace BatchPDFPro
 {

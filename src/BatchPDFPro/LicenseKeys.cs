@@ -1,4 +1,5 @@
 using System.Linq;
+using BatchPDFPro.ClassExtensions;
 
 namespace BatchPDFPro
 {

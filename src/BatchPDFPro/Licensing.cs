@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using BatchPDFPro.Properties;
 using ZetaLongPaths;
+using BatchPDFPro.Utilities;
 
 namespace BatchPDFPro
 {

@@ -2,6 +2,7 @@ using System.Collections;
 using System.IO;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Pkcs;
+using BatchPDFPro.ErrorHandling;
 using Org.BouncyCastle.X509;
 
 namespace BatchPDFPro

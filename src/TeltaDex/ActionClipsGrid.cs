@@ -15,6 +15,7 @@ using SourceGrid.Selection;
 using NLog;
 using TeltaDex.Properties;
 using BatchPDFPro;
+using BatchPDFPro.Utilities;
 
 namespace TeltaDex {
     [ToolboxItem(true)]

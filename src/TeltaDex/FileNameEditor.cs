@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using DevAge.Windows.Forms;
+using BatchPDFPro.Utilities;
 
 namespace TeltaDex
 {

@@ -29,6 +29,10 @@ namespace TeltaDex
         /// </summary>
         const int GridVerticalScrollbarWidth = 20;
         /// <summary>
+        /// The width of the action clips panel at the right of the grid.
+        /// </summary>
+        const int ActionClipManagerWidth = 260;
+        /// <summary>
         /// Static, so it is shared by all instances and readable by worker code through
         /// ActionCancelled without a form reference.
         /// </summary>
@@ -131,6 +135,7 @@ namespace TeltaDex
 
             // The grid is refitted when the ribbon height changes, not only when the form resizes.
             RibbonBar.Resize += (sender, args) => AdjustControls();
+            RibbonBar.SelectedTabPageChanged += RibbonBarSelectedTabPageChanged;
         }
 
         public MainForm()
@@ -153,6 +158,8 @@ namespace TeltaDex
             base.OnLoad(e);
 
             DataGrid.Load();
+            CurrentPage.Load();
+            ActionClipManager.ReloadGrid();
         }
 
         protected override void OnShown(EventArgs e)
@@ -204,6 +211,41 @@ namespace TeltaDex
                 return;
 
             AdjustControls();
+        }
+
+        /// <summary>
+        /// Returns the page of RibbonBar with this Name and makes it the current page.
+        /// </summary>
+        public SellanexRibbonPage GetPageByName(string name)
+        {
+            foreach (SellanexRibbonPage page in RibbonBar.TabPages)
+            {
+                if (page.Name != name) continue;
+                RibbonBar.SelectedTabPage = page;
+                return page;
+            }
+            return null;
+        }
+
+        void RibbonBarSelectedTabPageChanged(object sender, EventArgs e)
+        {
+            var page = RibbonBar.SelectedTabPage as SellanexRibbonPage;
+            if (page == null || page == CurrentPage) return;
+
+            PreviousPage = CurrentPage;
+            CurrentPage = page;
+            CurrentPage.Load();
+
+            // The grid drops or replaces the rows that don't fit the new page and shows its columns.
+            TabPageChanging = true;
+            UpdateGrid();
+            TabPageChanging = false;
+
+            PreviousPage.OnTabPageChanged();
+            CurrentPage.OnTabPageChanged();
+            ActionClipManager.ReloadGrid();
+            UpdateRibbon();
+            CurrentPage.ShowHelpTip();
         }
 
         void AdjustControls()
@@ -387,6 +429,24 @@ namespace TeltaDex
             RibbonBar.TabPages.AddRange(new RibbonTabPage[] { TextToPdfPage });
 
             InitializeRibbonPage(TextToPdfPage, "TextToPdfPage", Resources.MainForm_DefaultTabText);
+            AddRibbonPage(new HtmlToPdfPage(), Resources.MainForm_HtmlToPdf);
+            AddRibbonPage(new OfficeToPdfPage(), Resources.MainForm_OfficeToPdf);
+            AddRibbonPage(new ImageRtfXpsToPdfPage(), Resources.MainForm_ImageToPdf);
+            AddRibbonPage(new MergePage(), Resources.MainForm_Merge);
+            AddRibbonPage(new SplitPage(), Resources.MainForm_Split);
+            AddRibbonPage(new CompressPage(), Resources.MainForm_Compress);
+            AddRibbonPage(new EncryptPage(), Resources.MainForm_Encrypt);
+            AddRibbonPage(new DecryptPage(), Resources.MainForm_Decrypt);
+            AddRibbonPage(new UnlockPage(), Resources.MainForm_Unlock);
+            AddRibbonPage(new SignPage(), Resources.MainForm_Sign);
+            AddRibbonPage(new MetadataPage(), Resources.MainForm_Metadata);
+            AddRibbonPage(new TextWatermarkPage(), Resources.MainForm_TextWatermark);
+            AddRibbonPage(new ImageWatermarkPage(), Resources.MainForm_ImageWatermark);
+            AddRibbonPage(new StampPage(), Resources.MainForm_Stamp);
+            AddRibbonPage(new AttachPage(), Resources.MainForm_Attach);
+            AddRibbonPage(new TextExtractionPage(), Resources.MainForm_TextExtraction);
+            AddRibbonPage(new ImageExportPage(), Resources.MainForm_ImageExport);
+            AddRibbonPage(new OcrPage(), Resources.MainForm_Ocr);
 
             DataGrid.AllowDrop = true;
             DataGrid.AutoStretchColumnsToFitWidth = true;
@@ -404,8 +464,13 @@ namespace TeltaDex
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = System.Drawing.Color.FromArgb(227, 230, 232);
             WindowState = FormWindowState.Maximized;
+            Previewer = new Previewer { Visible = false, Location = new System.Drawing.Point(0, RibbonBar.Height) };
+            ActionClipManager = new ActionClipsManager();
+
             Controls.Add(RibbonBar);
             Controls.Add(DataGrid);
+            Controls.Add(ActionClipManager);
+            Controls.Add(Previewer);
             Icon = (System.Drawing.Icon)resources.GetObject("TeltaDex");
             Name = "MainForm";
             StartPosition = FormStartPosition.CenterScreen;
@@ -800,9 +865,22 @@ namespace TeltaDex
         {
             DataGrid.Location = new System.Drawing.Point(0, RibbonBar.Height);
             // The grid fills the space between the ribbon and the 100-pixel command panel, less a
-            // scrollbar margin. It uses the outer Width and Height. Example: an 800-pixel-high,
-            // 1000-pixel-wide form with a 151-pixel ribbon gives a 980 by 549 grid.
-            DataGrid.Size = new System.Drawing.Size(Width - GridVerticalScrollbarWidth, Height - RibbonBar.Height - 100);
+            // scrollbar margin and the action clips panel. It uses the outer Width and Height.
+            // Example: an 800-pixel-high, 1260-pixel-wide form with a 151-pixel ribbon gives a 980
+            // by 549 grid.
+            DataGrid.Size = new System.Drawing.Size(Width - GridVerticalScrollbarWidth - ActionClipManagerWidth, Height - RibbonBar.Height - 100);
+            ActionClipManager.Bounds = new System.Drawing.Rectangle(DataGrid.Right, DataGrid.Top, ActionClipManagerWidth, DataGrid.Height);
+
+            // The previewer covers the grid while it is shown; the command panel exists once the
+            // window is shown.
+            Previewer.Top = RibbonBar.Height;
+            if (CommandPanel != null) FitClientControl(Previewer);
+        }
+
+        void AddRibbonPage(SellanexRibbonPage page, string text)
+        {
+            RibbonBar.TabPages.Add(page);
+            InitializeRibbonPage(page, page.GetType().Name, text);
         }
 
         static void InitializeRibbonPage(RibbonTabPage page, string name, string text)

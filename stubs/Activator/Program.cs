@@ -3,14 +3,11 @@
 // and exits.
 using System;
 
-namespace Activator
+static class Program
 {
-    static class Program
+    static int Main()
     {
-        static int Main()
-        {
-            Console.Error.WriteLine("Activation refused: no licence server is available.");
-            return 1;
-        }
+        Console.Error.WriteLine("Activation refused: no licence server is available.");
+        return 1;
     }
 }

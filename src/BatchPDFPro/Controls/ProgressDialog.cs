@@ -12,6 +12,8 @@ namespace BatchPDFPro.Controls
 	internal partial class ProgressDialog : System.Windows.Forms.Form
 	{
 
+		private LoadingCircle LoadingCircle;
+
 		#region Public Events
 
 		/// <summary>

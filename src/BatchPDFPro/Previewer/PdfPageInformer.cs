@@ -10,6 +10,9 @@ namespace BatchPDFPro.Previewer
     {
         public static readonly Dictionary<string, PdfPageInformer> PdfPageInformerCache = new Dictionary<string, PdfPageInformer>();
 
+        private PdfReader _reader;
+        private Rectangle[] _pageSizes;
+
         public string Path { get; }
 
         public bool IsValid => _reader != null;

@@ -27,6 +27,7 @@ namespace BatchPDFPro.Previewer
         private VistaStyleZoomOutButton ZoomOut;
         private PagePreview PageViewer;
         private VistaStyleFitToScreenButton FitToScreen;
+        private PocketNerd.Windows.Forms.TextBox PageNoBox;
 
         public int CurrentPageNo
         {

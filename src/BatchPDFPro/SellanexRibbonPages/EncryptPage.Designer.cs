@@ -6,6 +6,7 @@ using System.ComponentModel;
 using BatchPDFPro.Utilities;
 using BatchPDFPro.Actors;
 using BatchPDFPro.Properties;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -14,6 +14,7 @@ using BatchPDFPro.Layout;
 using BatchPDFPro.Utilities;
 using PdfSharpCore.Pdf;
 using TeltaDex;
+using BatchPDFPro.ClassExtensions;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

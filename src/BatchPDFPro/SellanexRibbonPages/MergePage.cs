@@ -2,6 +2,7 @@ using BatchPDFPro.Actors;
 using BatchPDFPro.Properties;
 using BatchPDFPro.SellanexGrid;
 using BatchPDFPro.Utilities;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -24,6 +24,7 @@ using Path = System.IO.Path;
 using ZetaLongPaths;
 using CertifyLevel = BatchPDFPro.Utilities.CertifyLevel;
 using FontStyle = System.Drawing.FontStyle;
+using TeltaDex;
 
 namespace BatchPDFPro.SellanexRibbonPages
 {

@@ -65,7 +65,7 @@ namespace BatchPDFPro.Utilities
             ClosePdf(document, writer, outputStream, null, null);
         }
 
-        public static void ClosePdf(PdfReader reader, Stream inputStream)
+        public static void ClosePdf(PdfReader reader, Stream inputStream = null)
         {
             ClosePdf(null, null, null, reader, inputStream);
         }
@@ -154,7 +154,7 @@ namespace BatchPDFPro.Utilities
             var textFormatter = new PdfSharpCore.Drawing.Layout.XTextFormatter(gfx);
             // An unbounded rectangle means the width never forces a wrap.
             var rect = new XRect(0, 0, double.MaxValue, double.MaxValue);
-            textFormatter.DrawString(text.String, text.Font, brush, rect, XStringFormats.TopLeft);
+            textFormatter.DrawString(text.String, text.Font, brush, rect);
         }
 
         public static void DrawTextToXGraphics(XGraphics gfx,

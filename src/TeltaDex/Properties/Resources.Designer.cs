@@ -1695,6 +1695,96 @@ namespace TeltaDex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.String.
         /// </summary>
+        internal static string MainForm_Attach {
+            get {
+                return ResourceManager.GetString("MainForm_Attach", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_Compress {
+            get {
+                return ResourceManager.GetString("MainForm_Compress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_HtmlToPdf {
+            get {
+                return ResourceManager.GetString("MainForm_HtmlToPdf", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_ImageExport {
+            get {
+                return ResourceManager.GetString("MainForm_ImageExport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_Metadata {
+            get {
+                return ResourceManager.GetString("MainForm_Metadata", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_Ocr {
+            get {
+                return ResourceManager.GetString("MainForm_Ocr", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_OfficeToPdf {
+            get {
+                return ResourceManager.GetString("MainForm_OfficeToPdf", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_Stamp {
+            get {
+                return ResourceManager.GetString("MainForm_Stamp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_TextExtraction {
+            get {
+                return ResourceManager.GetString("MainForm_TextExtraction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
+        internal static string MainForm_Unlock {
+            get {
+                return ResourceManager.GetString("MainForm_Unlock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.String.
+        /// </summary>
         internal static string MainForm_Merge {
             get {
                 return ResourceManager.GetString("MainForm_Merge", resourceCulture);
