@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using BatchPDFPro;
+using BatchPDFPro.Actors;
+using BatchPDFPro.Utilities;
+using TeltaDex;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TeltaDex.Tests
+{
+    /// <summary>
+    /// The program's main window, started once as Program.Main starts it, on one thread that pumps
+    /// its messages. Tests run their steps on that thread through Run.
+    /// </summary>
+    internal static class App
+    {
+        static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+        static readonly string Root = Path.Combine(Path.GetTempPath(), "teltadex-tests-" + Guid.NewGuid().ToString("N"));
+        public static readonly string Output = Path.Combine(Root, "out");
+        static MainForm _form;
+        static bool _started;
+
+        public static MainForm Form
+        {
+            get { Start(); return _form; }
+        }
+
+        /// <summary>
+        /// Not a static constructor: the window's thread reads these statics while the start waits.
+        /// </summary>
+        static void Start()
+        {
+            lock (Work)
+            {
+                if (_started) return;
+                _started = true;
+                Directory.CreateDirectory(Output);
+                // The output folder comes from the saved history, as the program reads it at start.
+                Directory.CreateDirectory(Helper.RoamingAppDataDirectory);
+                File.WriteAllText(Path.Combine(Helper.RoamingAppDataDirectory, "OutputFolderHistory.xml"),
+                    "<Sellanex><OutputFolderHistory><OutputFolder Default=\"true\">" + Output + "</OutputFolder></OutputFolderHistory></Sellanex>");
+                var thread = new Thread(Loop) { IsBackground = true };
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                Post(() =>
+                {
+                    PdfSharpCore.Fonts.GlobalFontSettings.FontResolver = new PdfSharp.Gdi.SystemFontResolver();
+                    _form = new MainForm();
+                    _form.Show();
+                    WaitUntil(() => _form.Visible);
+                });
+            }
+        }
+
+        static void Loop()
+        {
+            while (true)
+            {
+                Action action;
+                if (Work.TryTake(out action, 10)) action();
+                Application.DoEvents();
+            }
+        }
+
+        /// <summary>
+        /// Runs the action on the window's thread and waits for it; its exception is thrown here.
+        /// </summary>
+        public static void Run(Action action)
+        {
+            Start();
+            Post(action);
+        }
+
+        static void Post(Action action)
+        {
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                Work.Add(() =>
+                {
+                    try { action(); } catch (Exception ex) { error = ex; }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null) throw new Exception(error.Message, error);
+        }
+
+        public static void WaitUntil(Func<bool> condition, int seconds = 180)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end) throw new TimeoutException();
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        public static string NewFolder()
+        {
+            var folder = Path.Combine(Root, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// Selects the page's tab, puts the files into the grid and presses Start; returns the
+        /// Status column when the run is over.
+        /// </summary>
+        public static string[] RunPage(string pageName, params string[] files)
+        {
+            var statuses = new List<string>();
+            Run(() =>
+            {
+                var grid = Form.DataGrid;
+                Form.GetPageByName(pageName);
+                grid.RemoveAll();
+                grid.AddItems(files);
+                var finished = false;
+                EventHandler<ProcessItemEventArgs> onFinished = (sender, e) => finished = true;
+                VirtualActor.AllItemsFinished += onFinished;
+                try
+                {
+                    Form.CurrentPage.StartAction();
+                    WaitUntil(() => finished && !Form.IsBusy);
+                }
+                finally
+                {
+                    VirtualActor.AllItemsFinished -= onFinished;
+                }
+                for (int i = 1; i < grid.RowsCount; i++)
+                    statuses.Add((string) grid.Status.GetValueAt(i));
+            });
+            return statuses.ToArray();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.IO;
+using System.Linq;
+using UglyToad.PdfPig;
+using Xunit;
+
+namespace TeltaDex.Tests
+{
+    public class TextToPdfTests
+    {
+        static string PdfText(string file)
+        {
+            using (var pdf = PdfDocument.Open(file))
+                return string.Join("\n", pdf.GetPages().Select(p => p.Text));
+        }
+
+        [Fact]
+        public void TwoTextFilesGiveTwoPdfsWithTheirText()
+        {
+            var folder = App.NewFolder();
+            var first = Path.Combine(folder, "first.txt");
+            var second = Path.Combine(folder, "second.txt");
+            File.WriteAllText(first, "Hello from the first file");
+            File.WriteAllText(second, "Second file line");
+
+            var statuses = App.RunPage("TextToPdfPage", first, second);
+
+            Assert.Equal(new[] { "Done", "Done" }, statuses);
+            Assert.Contains("Hellofromthefirstfile", PdfText(Path.Combine(App.Output, "first.pdf")).Replace(" ", "").Replace("\u00a0", ""));
+            Assert.Contains("Secondfileline", PdfText(Path.Combine(App.Output, "second.pdf")).Replace(" ", "").Replace("\u00a0", ""));
+        }
+    }
+}
