@@ -110,10 +110,24 @@ namespace TeltaDex.Tests
         }
 
         /// <summary>
-        /// Selects the page's tab, puts the files into the grid and presses Start; returns the
-        /// Status column when the run is over.
+        /// A private field of one of the program's objects, such as a page's control.
         /// </summary>
-        public static string[] RunPage(string pageName, params string[] files)
+        public static T Field<T>(object owner, string name)
+        {
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+                if (field != null) return (T) field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        /// <summary>
+        /// Selects the page's tab, puts the files into the grid, runs beforeStart (on the window's
+        /// thread, to set the page's controls) and presses Start; returns the Status column when
+        /// the run is over.
+        /// </summary>
+        public static string[] RunPage(string pageName, string[] files, Action beforeStart = null)
         {
             var statuses = new List<string>();
             Run(() =>
@@ -122,11 +136,13 @@ namespace TeltaDex.Tests
                 Form.GetPageByName(pageName);
                 grid.RemoveAll();
                 grid.AddItems(files);
+                beforeStart?.Invoke();
                 var finished = false;
                 EventHandler<ProcessItemEventArgs> onFinished = (sender, e) => finished = true;
                 VirtualActor.AllItemsFinished += onFinished;
                 try
                 {
+                    Form.UpdateRibbon();
                     Form.CurrentPage.StartAction();
                     WaitUntil(() => finished && !Form.IsBusy);
                 }

@@ -14,17 +14,19 @@ namespace TeltaDex.Tests
         }
 
         [Fact]
-        public void TwoTextFilesGiveTwoPdfsWithTheirText()
+        public void TextFilesGivePdfsWithTheirTextAndAVanishedFileAnErrorRow()
         {
             var folder = App.NewFolder();
             var first = Path.Combine(folder, "first.txt");
+            var vanished = Path.Combine(folder, "vanished.txt");
             var second = Path.Combine(folder, "second.txt");
             File.WriteAllText(first, "Hello from the first file");
+            File.WriteAllText(vanished, "gone");
             File.WriteAllText(second, "Second file line");
 
-            var statuses = App.RunPage("TextToPdfPage", first, second);
+            var statuses = App.RunPage("TextToPdfPage", new[] { first, vanished, second }, () => File.Delete(vanished));
 
-            Assert.Equal(new[] { "Done", "Done" }, statuses);
+            Assert.Equal(new[] { "Done", "Error", "Done" }, statuses);
             Assert.Contains("Hellofromthefirstfile", PdfText(Path.Combine(App.Output, "first.pdf")).Replace(" ", "").Replace("\u00a0", ""));
             Assert.Contains("Secondfileline", PdfText(Path.Combine(App.Output, "second.pdf")).Replace(" ", "").Replace("\u00a0", ""));
         }
