@@ -70,6 +70,13 @@ namespace TeltaDex
 			_outputStream = ZlpIOHelper.CreateFile(_path);
 			_bookmarks = new List<INullValueDictionary<string, object>>();
 			_totalNumOfPages = 0;
+			_copyCat = null;
+		}
+
+		protected override void Finish()
+		{
+			if (_bookmarks.Count > 0) _copyCat.Outlines = _bookmarks;
+			SharpHelper.ClosePdf(_document, _copyCat, _outputStream);
 		}
 
 		protected override void Work()

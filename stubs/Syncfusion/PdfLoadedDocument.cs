@@ -41,7 +41,7 @@ namespace Syncfusion.Pdf
 
         /// <summary>
         /// The images of the page's own resources that can be decoded (JPEG, or 8-bit grey or RGB
-        /// pixels), in resource order. ReplaceImage takes the same positions.
+        /// pixels), in resource order, leaving out the masks of other images. ReplaceImage takes the same positions.
         /// </summary>
         public Image[] ExtractImages()
         {
@@ -51,10 +51,15 @@ namespace Syncfusion.Pdf
             var xobjects = resources == null ? null : resources.GetAsDict(PdfName.Xobject);
             if (xobjects == null)
                 return images.ToArray();
+            // Soft masks and masks of the images may stand among the resources too; they are no images of the page.
+            var masks = xobjects.Keys.Select(key => PdfReader.GetPdfObject(xobjects.Get(key)) as PdfDictionary)
+                .Where(xobject => xobject != null)
+                .SelectMany(xobject => new[] { PdfReader.GetPdfObject(xobject.Get(PdfName.Smask)), PdfReader.GetPdfObject(xobject.Get(PdfName.Mask)) })
+                .ToList();
             foreach (var key in xobjects.Keys.ToList())
             {
                 var stream = PdfReader.GetPdfObject(xobjects.Get(key)) as PrStream;
-                if (stream == null || !PdfName.Image.Equals(stream.GetAsName(PdfName.Subtype)))
+                if (stream == null || !PdfName.Image.Equals(stream.GetAsName(PdfName.Subtype)) || masks.Any(mask => ReferenceEquals(mask, stream)))
                     continue;
                 Image image;
                 try
@@ -133,8 +138,8 @@ namespace Syncfusion.Pdf
         }
 
         /// <summary>
-        /// Colour components per pixel: 1 for grey, 3 for RGB (also through an ICC profile), 0 for
-        /// anything else.
+        /// Colour components per pixel: 1 for grey, 3 for RGB (also calibrated or through an ICC
+        /// profile), 0 for anything else.
         /// </summary>
         private static int Components(PrStream stream)
         {
@@ -144,6 +149,10 @@ namespace Syncfusion.Pdf
             if (PdfName.Devicergb.Equals(colorSpace))
                 return 3;
             var array = colorSpace as PdfArray;
+            if (array != null && array.Size == 2 && PdfName.Calrgb.Equals(array[0]))
+                return 3;
+            if (array != null && array.Size == 2 && PdfName.Calgray.Equals(array[0]))
+                return 1;
             if (array != null && array.Size == 2 && PdfName.Iccbased.Equals(array[0]))
             {
                 var profile = PdfReader.GetPdfObject(array[1]) as PdfDictionary;

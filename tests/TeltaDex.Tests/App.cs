@@ -133,8 +133,10 @@ namespace TeltaDex.Tests
             Run(() =>
             {
                 var grid = Form.DataGrid;
-                Form.GetPageByName(pageName);
+                // Emptied first: a tab change starts page counts for the rows it finds, and
+                // their answers would wait for rows that are gone.
                 grid.RemoveAll();
+                Form.GetPageByName(pageName);
                 grid.AddItems(files);
                 beforeStart?.Invoke();
                 var finished = false;
@@ -154,6 +156,26 @@ namespace TeltaDex.Tests
                     statuses.Add((string) grid.Status.GetValueAt(i));
             });
             return statuses.ToArray();
+        }
+
+        /// <summary>
+        /// Answers the next window that opens over the main one (a dialog the run shows), on the
+        /// window's thread; call it on that thread, e.g. in RunPage's beforeStart.
+        /// </summary>
+        public static void AnswerNextDialog(Action<Form> answer)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form == _form || !form.Visible || !form.Modal) continue;
+                    timer.Dispose();
+                    answer(form);
+                    return;
+                }
+            };
+            timer.Start();
         }
     }
 }

@@ -16,11 +16,12 @@ namespace BatchPDFPro.Actors
 
         /// <summary>
         /// Asks on the UI thread for files to attach. Missing files are dropped, and contents are
-        /// read once here and then embedded in every PDF of the batch. If no file is left it
-        /// throws, so no PDF is processed.
+        /// read once here and then embedded in every PDF of the batch. If no file is left, or the
+        /// dialog is cancelled, it throws, so no PDF is processed.
         /// </summary>
         protected override void Prepare()
         {
+            _fileNames = new List<string>();
             Helper.ActOnControl(Global.MainWindow, () => FilesSelectorWrapper.GetFiles(FileFormat.AllFiles.SimpleFilterString,
                     true,
                     files =>
@@ -28,12 +29,12 @@ namespace BatchPDFPro.Actors
                         var validFiles = files.Where(IoUtils.FileExists).ToArray();
                         _fileContents = validFiles.Select(IoUtils.ReadAllBytes).ToList();
                         _fileNames = validFiles.Select(ZlpPathHelper.GetFileNameFromFilePath).ToList();
-
-                        if (!_fileNames.Any())
-                        {
-                            throw new Exception("You have to choose at least one file to attach");
-                        }
                     }));
+
+            if (!_fileNames.Any())
+            {
+                throw new Exception("You have to choose at least one file to attach");
+            }
         }
 
         protected override void Manipulate()
@@ -42,7 +43,7 @@ namespace BatchPDFPro.Actors
             // order as _fileNames, which keeps i paired with the right name.
             var fileSpecifications = _fileContents.Select(
                 (fileContent, index) =>
-                    PdfFileSpecification.FileEmbedded(Stamper.Writer, null, _fileNames[index],
+                    PdfFileSpecification.FileEmbedded(Stamper.Writer, _fileNames[index], _fileNames[index],
                                                       fileContent));
 
             var i = 0;
