@@ -24,9 +24,21 @@ namespace TeltaDex.Tests
             File.WriteAllText(vanished, "gone");
             File.WriteAllText(second, "Second file line");
 
-            var statuses = App.RunPage("TextToPdfPage", new[] { first, vanished, second }, () => File.Delete(vanished));
+            var statuses = App.RunPage("TextToPdfPage", new[] { first, vanished, second }, () =>
+            {
+                File.Delete(vanished);
+                var page = App.Form.CurrentPage;
+                App.Field<Elegant.Ui.ComboBox>(page, "_pageSize").SelectedItem = MigraDocCore.DocumentObjectModel.PageFormat.A4;
+                App.Field<Elegant.Ui.ComboBox>(page, "_fontSize").Text = "20";
+            });
 
             Assert.Equal(new[] { "Done", "Error", "Done" }, statuses);
+            using (var pdf = PdfDocument.Open(Path.Combine(App.Output, "first.pdf")))
+            {
+                var page = pdf.GetPage(1);
+                Assert.Equal(595, (int) page.Width);
+                Assert.Equal(20, (int) page.Letters[0].PointSize);
+            }
             Assert.Contains("Hellofromthefirstfile", PdfText(Path.Combine(App.Output, "first.pdf")).Replace(" ", "").Replace("\u00a0", ""));
             Assert.Contains("Secondfileline", PdfText(Path.Combine(App.Output, "second.pdf")).Replace(" ", "").Replace("\u00a0", ""));
         }
