@@ -13,7 +13,7 @@ namespace Syncfusion
         /// <summary>
         /// Converts a Word, RTF or Excel file to PDF with LibreOffice and returns the path of the
         /// PDF in a new temporary folder. One soffice runs at a time, because concurrent runs
-        /// would share the LibreOffice profile.
+        /// would share the LibreOffice profile. On failure the folder is removed.
         /// </summary>
         public static string SofficeToPdf(string source, string filter)
         {
@@ -27,19 +27,27 @@ namespace Syncfusion
             }
             var pdf = Path.Combine(outDir, Path.GetFileNameWithoutExtension(source) + ".pdf");
             if (!File.Exists(pdf))
+            {
+                Directory.Delete(outDir, true);
                 throw new InvalidOperationException("LibreOffice could not convert " + source + " to PDF.");
+            }
             return pdf;
         }
 
         /// <summary>
-        /// Converts an XPS file to PDF with mutool and returns the path of the PDF.
+        /// Converts an XPS file to PDF with mutool and returns the path of the PDF in a new
+        /// temporary folder. On failure the folder is removed.
         /// </summary>
         public static string MutoolToPdf(string source)
         {
-            var pdf = Path.Combine(NewTempFolder(), Path.GetFileNameWithoutExtension(source) + ".pdf");
+            var outDir = NewTempFolder();
+            var pdf = Path.Combine(outDir, Path.GetFileNameWithoutExtension(source) + ".pdf");
             var error = Run("mutool", string.Format("convert -o \"{0}\" \"{1}\"", pdf, Path.GetFullPath(source)));
             if (!File.Exists(pdf))
+            {
+                Directory.Delete(outDir, true);
                 throw new InvalidOperationException("mutool could not convert " + source + " to PDF: " + error);
+            }
             return pdf;
         }
 

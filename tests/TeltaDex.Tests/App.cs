@@ -155,5 +155,13 @@ namespace TeltaDex.Tests
             });
             return statuses.ToArray();
         }
+
+        /// <summary>
+        /// The files and folders in the temporary folder, to find what a run leaves there.
+        /// </summary>
+        public static string[] TempEntries()
+        {
+            return Directory.GetFileSystemEntries(Path.GetTempPath());
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace BatchPDFPro.Actors.ImageToPdf
 		public static int ConvertImageToPdfPage(PdfDocument doc, Stream stream)
 		{
 			// The image is first re-encoded as a temporary PNG, and the page is built from that
-			// file.
+			// file, which is deleted afterwards.
 			var fileName = ConvertToTempPngImage(stream);
 
 			using (var pngStream = IoUtils.OpenRead(fileName))
@@ -59,6 +59,7 @@ namespace BatchPDFPro.Actors.ImageToPdf
 					}
 				}
 			}
+			File.Delete(fileName);
 			return 1;
 		}
 
