@@ -148,8 +148,8 @@ namespace BatchPDFPro.Controls
 
                 Global.MainWindow.ShowInformation(sendMsg);
 
-                // The window closes only once the outcome has been reported.
-                this.Close();
+                // The window closes only once the outcome has been reported, on its own thread.
+                this.Invoke(new MethodInvoker(Close));
             });
 
             // Setting visible = false will hide the Window at once, so the email will 
