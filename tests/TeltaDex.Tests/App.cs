@@ -24,6 +24,7 @@ namespace TeltaDex.Tests
         public static readonly string Output = Path.Combine(Root, "out");
         static MainForm _form;
         static bool _started;
+        static volatile bool _stopped;
 
         public static MainForm Form
         {
@@ -47,6 +48,14 @@ namespace TeltaDex.Tests
                 var thread = new Thread(Loop) { IsBackground = true };
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
+                // The window is closed and its thread ended before the test domain unloads, so no
+                // finalizer waits for the thread's hold on the display.
+                AppDomain.CurrentDomain.DomainUnload += (sender, e) =>
+                {
+                    Post(() => _form.Dispose());
+                    _stopped = true;
+                    thread.Join(10000);
+                };
                 Post(() =>
                 {
                     PdfSharpCore.Fonts.GlobalFontSettings.FontResolver = new PdfSharp.Gdi.SystemFontResolver();
@@ -59,7 +68,7 @@ namespace TeltaDex.Tests
 
         static void Loop()
         {
-            while (true)
+            while (!_stopped)
             {
                 Action action;
                 if (Work.TryTake(out action, 10)) action();
