@@ -39,11 +39,12 @@ namespace BatchPDFPro
         {
             Resize += (b, e) =>
             {
-                // Every resize re-pins the help button to 32x32, so layout or scaling never
-                // stretches it.
+                // Every resize re-pins the help button to 32x32 in the top-right corner, so layout
+                // or scaling never stretches or hides it.
                 HelpPopup.Size = new System.Drawing.Size(32, 32);
                 HelpPopup.MaximumSize = new System.Drawing.Size(32, 32);
                 HelpPopup.MinimumSize = new System.Drawing.Size(32, 32);
+                PlaceHelpPopupButton();
             };
         }
         #endregion
@@ -51,12 +52,13 @@ namespace BatchPDFPro
         #region Public methods
 
         /// <summary>
-        /// Add a single ActionClip to the data.
+        /// Add a single ActionClip to the data and list it again, so a clip of the current page shows.
         /// </summary>
         /// <param name="actionClip">The action clip to add.</param>
         public void AddActionClip(SellanexActionClip actionClip)
         {
             actionClipsGrid.AddActionClip(actionClip);
+            ReloadGrid();
         }
         #endregion
 

@@ -514,9 +514,9 @@ namespace TeltaDex {
             {
                 get
                 {
-                    // The name is lowercased for the path, so the existence check sees a
-                    // differently cased name as the same file.
-                    return SellanexActionClip.ActionClipsDir + Control.Text.ToLower() + SellanexActionClip.Extension;
+                    // The name is kept as typed: the existence check then finds a clip of that
+                    // name on a case-sensitive file system too.
+                    return SellanexActionClip.ActionClipsDir + Control.Text + SellanexActionClip.Extension;
                 }
             }
             private bool IsValidActionClipName

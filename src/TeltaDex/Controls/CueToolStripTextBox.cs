@@ -32,6 +32,17 @@ namespace System.Windows.Forms
             }
         }
 
+        /// <summary>
+        /// Mono's ToolStripControlHost disposes its text box from the finalizer too, where the
+        /// layout it sets off reaches the window system from the finalizer thread; only an
+        /// explicit Dispose hands on.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                base.Dispose(disposing);
+        }
+
         private void UpdateCue()
         {
             cueLabel.Visible = TextBox.TextLength == 0 && !TextBox.Focused;
