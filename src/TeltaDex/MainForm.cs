@@ -235,6 +235,8 @@ namespace TeltaDex
             PreviousPage = CurrentPage;
             CurrentPage = page;
             CurrentPage.Load();
+            // The previewer shows the previous page's mark; hiding it releases every Preview toggle.
+            if (IsPreviewerOn) Previewer.Hide();
 
             // The grid drops or replaces the rows that don't fit the new page and shows its columns.
             TabPageChanging = true;

@@ -266,7 +266,8 @@ namespace Elegant.Ui
         }
 
         /// <summary>
-        /// The editor's text. Setting it selects the item with that text, if there is one.
+        /// The editor's text. Setting it selects the item with that text; with none, as after
+        /// typing, nothing is selected.
         /// </summary>
         public override string Text
         {
@@ -274,11 +275,7 @@ namespace Elegant.Ui
             set
             {
                 SetEditorText(value);
-                int index = FindStringExact(value);
-                if (index >= 0)
-                {
-                    Select(index, true);
-                }
+                Select(FindStringExact(value), true);
             }
         }
 

@@ -158,13 +158,31 @@ namespace Elegant.Ui
     }
 
     /// <summary>
+    /// A texture glyph of one colour, filling the bounds.
+    /// </summary>
+    internal sealed class FillGlyph : TextureGlyph
+    {
+        public Color Color { get; set; }
+
+        public override void Render(Forms.Control control, Graphics graphics, Rectangle bounds)
+        {
+            using (var brush = new SolidBrush(Color))
+                graphics.FillRectangle(brush, bounds);
+        }
+    }
+
+    /// <summary>
     /// Registry of skin products, named glyphs and named skins. A button takes the skin registered
     /// under its ContextId.
     /// </summary>
     public static class SkinManager
     {
         private static readonly HashSet<string> Products = new HashSet<string>();
-        private static readonly Dictionary<string, Glyph> Glyphs = new Dictionary<string, Glyph>();
+        // The theme's own glyphs: the popup menu background, which panels paint behind their children.
+        private static readonly Dictionary<string, Glyph> Glyphs = new Dictionary<string, Glyph>
+        {
+            { "PopupMenu.Normal.Background", new FillGlyph { Color = Theme.PageBack } }
+        };
         private static readonly Dictionary<string, object> Skins = new Dictionary<string, object>();
 
         public static EmbeddedTheme DefaultTheme { get; set; }

@@ -119,6 +119,19 @@ namespace PJLControls
             }
         }
 
+        /// <summary>
+        /// Off the panel nothing is hovered, so the callers fall back to the selected colour.
+        /// </summary>
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            if (HoveredColor.IsEmpty)
+                return;
+            HoveredColor = Color.Empty;
+            Invalidate();
+            HoveredColorChanged?.Invoke(this, new ColorChangedEventArgs());
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             // Selection happens before the base raises MouseClick, so click handlers see the new colour.
