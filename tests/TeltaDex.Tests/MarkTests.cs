@@ -68,17 +68,9 @@ namespace TeltaDex.Tests
                 .Select(line => int.Parse(line.Trim().Split(' ')[0])).Distinct().ToArray();
         }
 
-        /// <summary>
-        /// RunPage on the mark page. A clip saved by a run finds its page by selecting it when the
-        /// clips grid next reloads, which on a tab switch takes the ribbon back to that page; the
-        /// grid is reloaded before and after the run so that no clip is left to do so.
-        /// </summary>
         static string[] RunPage(string pageName, string file, System.Action<SellanexRibbonPage> beforeStart)
         {
-            App.Run(() => App.Form.ActionClipManager.ReloadGrid());
-            var statuses = App.RunPage(pageName, new[] { file }, () => beforeStart(App.Form.CurrentPage));
-            App.Run(() => App.Form.ActionClipManager.ReloadGrid());
-            return statuses;
+            return App.RunPage(pageName, new[] { file }, () => beforeStart(App.Form.CurrentPage));
         }
 
         [Fact]
