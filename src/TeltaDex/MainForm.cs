@@ -157,6 +157,8 @@ namespace TeltaDex
         {
             base.OnLoad(e);
 
+            // Fitted before the grid lays out its columns, after the form's font scaling.
+            AdjustControls();
             DataGrid.Load();
             CurrentPage.Load();
             ActionClipManager.ReloadGrid();
@@ -167,12 +169,14 @@ namespace TeltaDex
             base.OnShown(e);
 
             // Order matters: the command panel buttons are created in InitializeCommandPanel, so
-            // UpdateCommandBarControls must run after it.
+            // UpdateCommandBarControls must run after it. The previewer is fitted once the panel
+            // exists.
             CloseSplashScreen();
             ShowMainWindow();
             SellanexRibbonPage.InstallHandlersForActor(ActorItemStarted, ActorItemFinished, ActorAllItemsFinished);
 
             InitializeCommandPanel();
+            AdjustControls();
             UpdateCommandBarControls();
         }
 
@@ -214,14 +218,15 @@ namespace TeltaDex
         }
 
         /// <summary>
-        /// Returns the page of RibbonBar with this Name and makes it the current page.
+        /// Returns the page of RibbonBar with this Name and makes it the current page; a caller that
+        /// only looks the page up (an action clip's Page) passes select false.
         /// </summary>
-        public SellanexRibbonPage GetPageByName(string name)
+        public SellanexRibbonPage GetPageByName(string name, bool select = true)
         {
             foreach (SellanexRibbonPage page in RibbonBar.TabPages)
             {
                 if (page.Name != name) continue;
-                RibbonBar.SelectedTabPage = page;
+                if (select) RibbonBar.SelectedTabPage = page;
                 return page;
             }
             return null;
@@ -865,10 +870,10 @@ namespace TeltaDex
         {
             DataGrid.Location = new System.Drawing.Point(0, RibbonBar.Height);
             // The grid fills the space between the ribbon and the 100-pixel command panel, less a
-            // scrollbar margin and the action clips panel. It uses the outer Width and Height.
-            // Example: an 800-pixel-high, 1260-pixel-wide form with a 151-pixel ribbon gives a 980
-            // by 549 grid.
-            DataGrid.Size = new System.Drawing.Size(Width - GridVerticalScrollbarWidth - ActionClipManagerWidth, Height - RibbonBar.Height - 100);
+            // scrollbar margin and the action clips panel. It uses the outer Width and the client
+            // height. Example: a 1260-pixel-wide form with an 800-pixel-high client area and a
+            // 151-pixel ribbon gives a 980 by 549 grid.
+            DataGrid.Size = new System.Drawing.Size(Width - GridVerticalScrollbarWidth - ActionClipManagerWidth, ClientSize.Height - RibbonBar.Height - 100);
             ActionClipManager.Bounds = new System.Drawing.Rectangle(DataGrid.Right, DataGrid.Top, ActionClipManagerWidth, DataGrid.Height);
 
             // The previewer covers the grid while it is shown; the command panel exists once the

@@ -155,5 +155,43 @@ namespace TeltaDex.Tests
             });
             return statuses.ToArray();
         }
+    
+
+        const System.Reflection.BindingFlags AnyMember = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static |
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+
+        /// <summary>
+        /// Calls a method of one of the program's objects, public or not, as the program's own code calls it.
+        /// </summary>
+        public static object Call(object owner, string name, params object[] args)
+        {
+            var types = Array.ConvertAll(args, a => a.GetType());
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var method = type.GetMethod(name, AnyMember, null, types, null);
+                if (method != null) return method.Invoke(owner, args);
+            }
+            throw new MissingMethodException(owner.GetType().Name, name);
+        }
+
+        /// <summary>
+        /// The text of the last notification the program showed (Helper's notification window).
+        /// </summary>
+        public static string Notification()
+        {
+            var window = typeof(Helper).GetField("_notificationWindow", AnyMember).GetValue(null);
+            return window == null ? null : Field<Dictionary<Control, string>>(window, "_texts")[Form];
+        }
+
+        /// <summary>
+        /// A left click on a cell of the grid, as the mouse gives it.
+        /// </summary>
+        public static void ClickCell(SourceGrid.Grid grid, int row, int column)
+        {
+            var rect = (System.Drawing.Rectangle) Call(grid, "GetCellRectangle", new SourceGrid.Position(row, column));
+            var args = new MouseEventArgs(MouseButtons.Left, 1, rect.X + 2, rect.Y + 2, 0);
+            Call(grid, "OnMouseDown", args);
+            Call(grid, "OnMouseUp", args);
+        }
     }
 }
