@@ -85,6 +85,14 @@ namespace BatchPDFPro.SellanexRibbonPages
         ColorGallery _fontColor;
         Elegant.Ui.TextBox _encoding;
 
+        public override FileFormat SourceFormat
+        {
+            get
+            {
+                return FileFormat.PlainText;
+            }
+        }
+
         public override FileFormat[] SourceFormats
         {
             get
