@@ -80,6 +80,9 @@ namespace TeltaDex.Tests
         {
             var text = Path.Combine(App.NewFolder(), "a.txt");
             File.WriteAllText(text, "clip");
+            // Clip names end in the time to the second: a second passes so that no earlier run's
+            // clip shares the name.
+            System.Threading.Thread.Sleep(1000);
             var before = ClipFiles();
 
             App.RunPage("TextToPdfPage", new[] { text }, () => FontSize.Text = "17");
