@@ -18,7 +18,8 @@ namespace BatchPDFPro
                 {
                     var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
                     store.Open(OpenFlags.ReadOnly);
-                    _systemCerts = store.Certificates;
+                    // A copy: Mono's Close empties the collection that Certificates returned.
+                    _systemCerts = new X509Certificate2Collection(store.Certificates);
                     store.Close();
                 }
 

@@ -150,7 +150,7 @@ namespace TeltaDex
                     if (actionClipNode == null)
                         actionClipPage = null;
                     else
-                        actionClipPage = Global.MainWindow.GetPageByName(actionClipNode.GetAttribute(PageAttr));
+                        actionClipPage = Global.MainWindow.RibbonBar.TabPages.OfType<SellanexRibbonPage>().FirstOrDefault(page => page.Name == actionClipNode.GetAttribute(PageAttr));
                 }
 
                 return actionClipPage;

@@ -333,7 +333,11 @@ namespace Elegant.Ui
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);
-            Arrange(Height, true);
+            // Controls added after the page was laid out widen the group: the page places it again.
+            if (Arrange(Height, true) != Width && Parent is RibbonTabPage)
+            {
+                Parent.PerformLayout();
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -14,14 +14,14 @@ namespace BatchPDFPro.Utilities
 	}
 
 	/// <summary>
-	/// The values are iTextSharp's certification levels (PdfSignatureAppearance.NOT_CERTIFIED
-	/// 0 to CERTIFIED_FORM_FILLING_AND_ANNOTATIONS 3).
+	/// NoChangesAllowed and FormFilling share the value 1, so they cannot be told apart.
+	/// NotCertified is 0.
 	/// </summary>
 	public enum CertifyLevelID
 	{
 		NotCertified,
 		NoChangesAllowed = 1,
-		FormFilling = 2,
+		FormFilling = 1,
 		FormFillingAndAnnotations = 3
 	}
 }
