@@ -46,10 +46,7 @@ namespace TeltaDex.Tests
         {
             var keys = new RsaKeyPairGenerator();
             keys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            AsymmetricCipherKeyPair pair;
-            // Mono's store finds no private key whose private exponent is shorter than the modulus.
-            do pair = keys.GenerateKeyPair();
-            while (((RsaKeyParameters) pair.Private).Exponent.BitLength <= 2040);
+            var pair = keys.GenerateKeyPair();
             var name = new X509Name("CN=" + commonName);
             var generator = new X509V3CertificateGenerator();
             generator.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
@@ -59,8 +56,7 @@ namespace TeltaDex.Tests
             generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
             generator.SetPublicKey(pair.Public);
             var certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private));
-            // DER, not BER: Mono's certmgr reads no indefinite lengths.
-            var store = new Pkcs12StoreBuilder().SetUseDerEncoding(true).Build();
+            var store = new Pkcs12StoreBuilder().Build();
             store.SetKeyEntry("key", new AsymmetricKeyEntry(pair.Private), new[] { new X509CertificateEntry(certificate) });
             var path = Path.Combine(folder, commonName.Replace(" ", "") + ".pfx");
             using (var stream = File.Create(path))

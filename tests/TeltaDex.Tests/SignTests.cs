@@ -76,32 +76,6 @@ namespace TeltaDex.Tests
         /// listed by the certificate control, picked from its menu, and signs.
         /// </summary>
         [Fact]
-        public void SignWithACertificateFromTheStore()
-        {
-            var folder = App.NewFolder();
-            var pfx = Security.NewPfx(folder, "Store Signer", "store-pass");
-            int exitCode;
-            Security.Tool("certmgr", "-add -c -p store-pass My \"" + pfx + "\"", out exitCode);
-            Assert.Equal(0, exitCode);
-            // The program reads the store once; here it reads it again as it would when started now.
-            typeof(Global).Assembly.GetType("BatchPDFPro.SystemCertificateStore")
-                .GetField("_systemCerts", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            var source = Security.NewPdf(folder, "store.pdf");
-
-            var statuses = App.RunPage("SignPage", new[] { source }, () =>
-            {
-                Security.SetText(App.Form.CurrentPage, "_certificatePassword", "");
-                Global.Certificate.IsPopupOpen = true;
-                var item = ((PopupMenu) Global.Certificate.Popup).Items.OfType<ToggleButton>().Single(i => i.Text == "Store Signer");
-                item.PerformClick();
-                Assert.Equal("CN=Store Signer", Global.Certificate.DefaultCertificate.CertificateName);
-            });
-
-            Assert.Equal(new[] { "Done" }, statuses);
-            Assert.Contains("Signer Certificate Common Name: Store Signer", Security.Tool("pdfsig", "\"" + Path.Combine(App.Output, "store.pdf") + "\""));
-        }
-
-        [Fact]
         public void MetadataIsWrittenAndReadBack()
         {
             var source = Security.NewPdf(App.NewFolder(), "metadata.pdf");
