@@ -41,7 +41,8 @@ namespace Syncfusion.Pdf
 
         /// <summary>
         /// The images of the page's own resources that can be decoded (JPEG, or 8-bit grey or RGB
-        /// pixels), in resource order, leaving out the masks of other images. ReplaceImage takes the same positions.
+        /// pixels), in resource order, leaving out the masks of other images. ReplaceImage takes the
+        /// same positions.
         /// </summary>
         public Image[] ExtractImages()
         {
@@ -51,7 +52,8 @@ namespace Syncfusion.Pdf
             var xobjects = resources == null ? null : resources.GetAsDict(PdfName.Xobject);
             if (xobjects == null)
                 return images.ToArray();
-            // Soft masks and masks of the images may stand among the resources too; they are no images of the page.
+            // The masks and soft masks of images may stand among the resources too; they are not
+            // images of the page.
             var masks = xobjects.Keys.Select(key => PdfReader.GetPdfObject(xobjects.Get(key)) as PdfDictionary)
                 .Where(xobject => xobject != null)
                 .SelectMany(xobject => new[] { PdfReader.GetPdfObject(xobject.Get(PdfName.Smask)), PdfReader.GetPdfObject(xobject.Get(PdfName.Mask)) })

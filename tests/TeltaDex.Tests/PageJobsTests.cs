@@ -121,6 +121,12 @@ namespace TeltaDex.Tests
 
             Assert.DoesNotContain("Error", statuses);
             Assert.False(File.Exists(Path.Combine(App.Output, "AttachNothing.pdf")));
+            App.Run(() =>
+            {
+                var error = Application.OpenForms.OfType<BatchPDFPro.ErrorMessageForm>().Single();
+                Assert.Contains("choose at least one file", App.Field<RichTextBox>(error, "errorMessageBox").Text);
+                error.Close();
+            });
         }
 
         [Fact]
