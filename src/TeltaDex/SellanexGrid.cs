@@ -356,13 +356,9 @@ namespace BatchPDFPro.SellanexGrid
             //防止Move函数的影响
             lock (this)
             {
-                do
-                {
-                    // The row is located by the index captured when the count began, and the file
-                    // name read there is compared with the item's file name.
-                    source = (string) Source.GetValueAt(item.RowIndex);
-                }
-                while (source != item.FileName);
+                // The row is located by the index captured when the count began. This runs on the
+                // UI thread, so a row removed or moved meanwhile won't come back: its count is dropped.
+                if (item.RowIndex >= RowsCount || (source = (string) Source.GetValueAt(item.RowIndex)) != item.FileName) return;
 
                 var startCell = Start[item.RowIndex];
                 var endCell = End[item.RowIndex];

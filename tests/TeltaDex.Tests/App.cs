@@ -142,10 +142,8 @@ namespace TeltaDex.Tests
             Run(() =>
             {
                 var grid = Form.DataGrid;
-                // Emptied first: a tab change starts page counts for the rows it finds, and
-                // their answers would wait for rows that are gone.
-                grid.RemoveAll();
                 Form.GetPageByName(pageName);
+                grid.RemoveAll();
                 grid.AddItems(files);
                 beforeStart?.Invoke();
                 var finished = false;
