@@ -1,5 +1,5 @@
 // Stands in for CornerBowl.Forms' CBPopupHelpCtrl: a help button (its BackgroundImage) that opens a popup with a
-// title and a message when clicked, or with F1HelpText when F1 is pressed on it.
+// title and a message when clicked.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -17,8 +17,6 @@ namespace CornerBowl.Forms
         {
             BackgroundImageLayout = ImageLayout.Stretch;
             Cursor = Cursors.Hand;
-            TitleFont = Font;
-            MessageFont = Font;
         }
 
         public string TitleText { get; set; }
@@ -35,16 +33,6 @@ namespace CornerBowl.Forms
         {
             base.OnClick(e);
             ShowPopup(MessageText);
-        }
-
-        protected override void OnHelpRequested(HelpEventArgs hevent)
-        {
-            base.OnHelpRequested(hevent);
-            if (!string.IsNullOrEmpty(F1HelpText))
-            {
-                ShowPopup(F1HelpText);
-                hevent.Handled = true;
-            }
         }
 
         /// <summary>

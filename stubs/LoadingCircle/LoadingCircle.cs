@@ -23,11 +23,6 @@ namespace LANTEVIO.Controls
         {
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer
                 | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
-            Color = Color.DarkGray;
-            InnerCircleRadius = 8;
-            OuterCircleRadius = 10;
-            SpokeThickness = 2;
-            RotationSpeed = 80;
             _timer.Tick += (sender, e) =>
             {
                 _position = (_position + 1) % NumberSpoke;

@@ -41,11 +41,7 @@ namespace Syncfusion.DocIO
 {
     public enum FormatType
     {
-        Automatic,
-        Doc,
-        Docx,
-        Rtf,
-        Txt
+        Rtf
     }
 }
 
@@ -61,12 +57,9 @@ namespace Syncfusion.DocIO.DLS
             if (!File.Exists(fileName))
                 throw new FileNotFoundException("The document does not exist.", fileName);
             FileName = fileName;
-            FormatType = formatType;
         }
 
         internal string FileName { get; private set; }
-
-        internal FormatType FormatType { get; private set; }
 
         public void Close()
         {
@@ -98,7 +91,6 @@ namespace Syncfusion.ExcelToPdfConverter
 {
     public enum GridLinesDisplayStyle
     {
-        Auto,
         Invisible,
         Visible
     }

@@ -19,7 +19,6 @@ namespace Syncfusion.Pdf
     /// </summary>
     public enum PdfCompressionLevel
     {
-        None = 0,
         BestSpeed = 1,
         BelowNormal = 3,
         Normal = 5,
@@ -235,8 +234,7 @@ namespace Syncfusion.Pdf.Parsing
         public void Save(string fileName)
         {
             var level = (int)Compression;
-            if (level > 0)
-                Recompress(level);
+            Recompress(level);
             using (var output = new FileStream(fileName, FileMode.Create, FileAccess.Write))
             {
                 var stamper = FileStructure.IncrementalUpdate
@@ -280,14 +278,9 @@ namespace Syncfusion.Pdf.Parsing
             }
         }
 
-        public void Close()
-        {
-            _reader.Close();
-        }
-
         public void Dispose()
         {
-            Close();
+            _reader.Close();
         }
     }
 }

@@ -43,7 +43,6 @@ namespace WkHtmlToXSharp
         public PdfGlobalSettings()
         {
             Margin = new PdfMargin();
-            Orientation = PdfOrientation.Portrait;
         }
 
         public PdfMargin Margin { get; private set; }
@@ -53,12 +52,6 @@ namespace WkHtmlToXSharp
 
     public class WebSettings
     {
-        public WebSettings()
-        {
-            EnableJavascript = true;
-            EnablePlugins = false;
-        }
-
         public bool EnableJavascript { get; set; }
 
         public bool EnablePlugins { get; set; }
@@ -90,7 +83,7 @@ namespace WkHtmlToXSharp
         public LoadSettings Load { get; private set; }
     }
 
-    public class MultiplexingConverter : IDisposable
+    public class MultiplexingConverter
     {
         public MultiplexingConverter()
         {
@@ -181,11 +174,6 @@ namespace WkHtmlToXSharp
         /// Nothing stays loaded between conversions, so there is nothing to release at exit.
         /// </summary>
         public void DisposeOnExit()
-        {
-            Dispose();
-        }
-
-        public void Dispose()
         {
         }
     }
