@@ -206,8 +206,5 @@ namespace Elegant.Ui
 
     public enum DialogResult
     {
-        None,
-        OK,
-        Cancel
     }
 }

@@ -12,7 +12,6 @@ namespace Elegant.Ui
 {
     public enum GalleryInteractionMode
     {
-        Default
     }
 
     public class GalleryItem

@@ -18,11 +18,6 @@ namespace SourceGrid.Cells
         private object value;
         private readonly List<ControllerBase> controllers = new List<ControllerBase>();
 
-        public Cell()
-            : this(null)
-        {
-        }
-
         public Cell(object value)
         {
             this.value = value;
@@ -60,14 +55,6 @@ namespace SourceGrid.Cells
         internal IEnumerable<ControllerBase> Controllers
         {
             get { return controllers; }
-        }
-
-        /// <summary>
-        /// Headers are drawn as buttons and are not selected with their row.
-        /// </summary>
-        internal virtual bool IsHeader
-        {
-            get { return false; }
         }
 
         public void AddController(ControllerBase controller)
@@ -122,11 +109,6 @@ namespace SourceGrid.Cells
         public Header(object value)
             : base(value)
         {
-        }
-
-        internal override bool IsHeader
-        {
-            get { return true; }
         }
 
         internal override void Draw(Graphics g, Rectangle rect, Font font, bool selected)

@@ -89,7 +89,6 @@ namespace SourceGrid
     [Flags]
     public enum EditableMode
     {
-        None = 0,
         Focus = 1,
         SingleClick = 2,
         DoubleClick = 4,
@@ -98,15 +97,12 @@ namespace SourceGrid
 
     public enum GridSelectionMode
     {
-        Cell,
         Row
     }
 
     public enum CellOptimizeMode
     {
-        Default,
-        ForRows,
-        ForColumns
+        ForRows
     }
 
     public class RangeRegionChangedEventArgs : EventArgs
@@ -117,17 +113,7 @@ namespace SourceGrid
 
     public class SortRangeRowsEventArgs : EventArgs
     {
-        public SortRangeRowsEventArgs(int column, bool ascending)
-        {
-            Column = column;
-            Ascending = ascending;
-        }
-
-        public int Column { get; }
-        public bool Ascending { get; }
     }
-
-    public delegate void SortRangeRowsEventHandler(object sender, SortRangeRowsEventArgs e);
 
     public class IndexRangeEventArgs : EventArgs
     {

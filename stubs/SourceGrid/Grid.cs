@@ -66,11 +66,6 @@ namespace SourceGrid
             }
         }
 
-        /// <summary>
-        /// Raised after the rows were sorted from a column header.
-        /// </summary>
-        public event SortRangeRowsEventHandler SortedRangeRows;
-
         public RowInfoCollection Rows { get; }
         public ColumnInfoCollection Columns { get; }
         public global::SourceGrid.Selection.RowSelection Selection { get; }
@@ -358,13 +353,12 @@ namespace SourceGrid
             if (this[0, column] is ColumnHeader sortedHeader)
                 sortedHeader.SortStyle = ascending ? HeaderSortStyle.Ascending : HeaderSortStyle.Descending;
 
-            OnSortedRangeRows(new SortRangeRowsEventArgs(column, ascending));
+            OnSortedRangeRows(new SortRangeRowsEventArgs());
             LayoutChanged();
         }
 
         protected virtual void OnSortedRangeRows(SortRangeRowsEventArgs e)
         {
-            SortedRangeRows?.Invoke(this, e);
         }
 
         private class ComparerAdapter : IComparer<Cell>
