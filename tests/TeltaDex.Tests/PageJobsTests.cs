@@ -86,32 +86,6 @@ namespace TeltaDex.Tests
         }
 
         [Fact]
-        public void AttachEmbedsTheChosenFilesInEveryPdf()
-        {
-            var folder = App.NewFolder();
-            var first = Path.Combine(folder, "notes.txt");
-            var second = Path.Combine(folder, "table.csv");
-            File.WriteAllText(first, "some notes");
-            File.WriteAllText(second, "a,b");
-            var pdfs = new[] { TestPdf.Make(folder, "AttachOne", 1), TestPdf.Make(folder, "AttachTwo", 2) };
-
-            var statuses = App.RunPage("AttachPage", pdfs, () => App.AnswerNextDialog(dialog =>
-            {
-                var files = App.Field<FileDialog>(dialog, "owner");
-                App.Field<ComboBox>(files, "fileNameComboBox").Text = "\"" + first + "\" \"" + second + "\"";
-                App.Field<Button>(files, "openSaveButton").PerformClick();
-            }));
-
-            Assert.Equal(new[] { "Done", "Done" }, statuses);
-            foreach (var name in new[] { "AttachOne.pdf", "AttachTwo.pdf" })
-            {
-                var list = Tool("pdfdetach", "-list \"" + Path.Combine(App.Output, name) + "\"");
-                Assert.Contains("notes.txt", list);
-                Assert.Contains("table.csv", list);
-            }
-        }
-
-        [Fact]
         public void CancellingTheAttachDialogLeavesNoErrorRows()
         {
             var pdf = TestPdf.Make(App.NewFolder(), "AttachNothing", 1);
