@@ -102,7 +102,7 @@ namespace BatchPDFPro.Utilities {
 
         public static string RecentWatermarkImagesDir {
             get {
-                var dir = ZlpPathHelper.Combine(RoamingAppDataDirectory, "RecentWatermarkImages\\");
+                var dir = ZlpPathHelper.Combine(RoamingAppDataDirectory, "RecentWatermarkImages" + Path.DirectorySeparatorChar);
                 if (!ZlpIOHelper.DirectoryExists(dir)) {
                     ZlpIOHelper.CreateDirectory(dir);
                 }
@@ -112,7 +112,7 @@ namespace BatchPDFPro.Utilities {
 
         public static string RecentStampImagesDir {
             get {
-                var dir = ZlpPathHelper.Combine(RoamingAppDataDirectory, "RecentStampImages\\");
+                var dir = ZlpPathHelper.Combine(RoamingAppDataDirectory, "RecentStampImages" + Path.DirectorySeparatorChar);
                 if (!ZlpIOHelper.DirectoryExists(dir)) {
                     ZlpIOHelper.CreateDirectory(dir);
                 }
@@ -315,11 +315,11 @@ namespace BatchPDFPro.Utilities {
             int i = 1;
             string path = ZlpPathHelper.GetDirectoryNameFromFilePath(destination);
             string fileName = ZlpPathHelper.GetFileNameWithoutExtension(destination);
-            string fileAdr = RemoveFileExt(destination);
             string ext = ZlpPathHelper.GetExtension(destination);
             lock(locker) {
                 string text = Global.MainWindow.FileNamePrefix + fileName + Global.MainWindow.FileNameSuffix + ext;
                 destination = ZlpPathHelper.Combine(path, text);
+                string fileAdr = RemoveFileExt(destination);
                 if (Global.MainWindow.OverwriteExistingFile) {
                     return;
                 }

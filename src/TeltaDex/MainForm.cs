@@ -29,9 +29,10 @@ namespace TeltaDex
         /// </summary>
         const int GridVerticalScrollbarWidth = 20;
         /// <summary>
-        /// The width of the action clips panel at the right of the grid.
+        /// The width of the action clips panel at the right of the grid: its designer's width, which
+        /// its tool strip needs.
         /// </summary>
-        const int ActionClipManagerWidth = 260;
+        const int ActionClipManagerWidth = 489;
         /// <summary>
         /// Static, so it is shared by all instances and readable by worker code through
         /// ActionCancelled without a form reference.
@@ -874,7 +875,7 @@ namespace TeltaDex
             // The grid fills the space between the ribbon and the 100-pixel command panel, less a
             // scrollbar margin and the action clips panel. It uses the outer Width and the client
             // height. Example: a 1260-pixel-wide form with an 800-pixel-high client area and a
-            // 151-pixel ribbon gives a 980 by 549 grid.
+            // 151-pixel ribbon gives a 751 by 549 grid.
             DataGrid.Size = new System.Drawing.Size(Width - GridVerticalScrollbarWidth - ActionClipManagerWidth, ClientSize.Height - RibbonBar.Height - 100);
             ActionClipManager.Bounds = new System.Drawing.Rectangle(DataGrid.Right, DataGrid.Top, ActionClipManagerWidth, DataGrid.Height);
 

@@ -42,5 +42,26 @@ namespace TeltaDex.Tests
             Assert.Contains("Hellofromthefirstfile", PdfText(Path.Combine(App.Output, "first.pdf")).Replace(" ", "").Replace("\u00a0", ""));
             Assert.Contains("Secondfileline", PdfText(Path.Combine(App.Output, "second.pdf")).Replace(" ", "").Replace("\u00a0", ""));
         }
+
+        [Fact]
+        public void AnExistingOutputNameIsNumberedWithTheClipsPrefix()
+        {
+            var text = Path.Combine(App.NewFolder(), "numbered.txt");
+            File.WriteAllText(text, "Numbered");
+            // An action clip's FileNamePrefix, as loading the clip sets it.
+            App.Run(() => App.Form.FileNamePrefix = "pre_");
+            try
+            {
+                App.RunPage("TextToPdfPage", new[] { text });
+                Assert.Equal(new[] { "Done" }, App.RunPage("TextToPdfPage", new[] { text }));
+            }
+            finally
+            {
+                App.Run(() => App.Form.FileNamePrefix = string.Empty);
+            }
+
+            Assert.True(File.Exists(Path.Combine(App.Output, "pre_numbered.pdf")));
+            Assert.True(new FileInfo(Path.Combine(App.Output, "pre_numbered - 01.pdf")).Length > 0);
+        }
     }
 }

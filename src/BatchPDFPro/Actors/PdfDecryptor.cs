@@ -43,8 +43,9 @@ namespace BatchPDFPro.Actors
         }
 
         /// <summary>
-        /// The certificate with its private key, loaded now so that a wrong password or a missing
-        /// file throws before any output is written.
+        /// The certificate with its private key, checked before the document is read, so that a wrong
+        /// password or a missing file throws with no PDF written; the output file that VerifyItem
+        /// reserved is left empty.
         /// </summary>
         internal static CertificateSplitButtonItem LoadCertificate(CertificateSplitButtonItem certificate)
         {

@@ -7,7 +7,7 @@ namespace BatchPDFPro.Actors
     {
         /// <summary>
         /// In the order of the page's list: RC4 40 bits, RC4 128 bits, AES 128 bits, AES 256 bits
-        /// (this port writes AES 256 as revision 6 of the standard handler).
+        /// (this port writes AES 256 as revision 5 of the standard handler, /V 5 /R 5).
         /// </summary>
         private static readonly int[] EncryptionTypes =
         {

@@ -43,6 +43,15 @@ namespace System.Windows.Forms
                 base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// Mono's text box prefers a width of 0, which the tool strip's layout would give it; the
+        /// width it is given stays, as on Windows.
+        /// </summary>
+        public override Size GetPreferredSize(Size constrainingSize)
+        {
+            return new Size(Width, base.GetPreferredSize(constrainingSize).Height);
+        }
+
         private void UpdateCue()
         {
             cueLabel.Visible = TextBox.TextLength == 0 && !TextBox.Focused;
