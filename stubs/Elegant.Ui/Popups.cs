@@ -140,7 +140,9 @@ namespace Elegant.Ui
     /// </summary>
     public class PopupMenu : Popup
     {
-        private readonly Panel _panel = new Panel { BackColor = SystemColors.Window };
+        // The items are measured outside the panel, in the default font; the panel keeps that font
+        // in the drop-down, which has a larger font of its own.
+        private readonly Panel _panel = new Panel { BackColor = SystemColors.Window, Font = Forms.Control.DefaultFont };
         private readonly HashSet<Forms.Control> _hooked = new HashSet<Forms.Control>();
 
         public PopupMenu()

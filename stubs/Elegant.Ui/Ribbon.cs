@@ -333,10 +333,13 @@ namespace Elegant.Ui
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);
-            // Controls added after the page was laid out widen the group: the page places it again.
+            // Controls added after the page was laid out widen the group: the page places it again,
+            // and the group is arranged for its new height here, as the layout that resize asks for
+            // is dropped while this one runs.
             if (Arrange(Height, true) != Width && Parent is RibbonTabPage)
             {
                 Parent.PerformLayout();
+                Arrange(Height, true);
             }
         }
 

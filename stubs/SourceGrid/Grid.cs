@@ -327,7 +327,7 @@ namespace SourceGrid
         /// <summary>
         /// Sorts the rows below the header rows by the cells of a column, with the comparer given
         /// (it gets two cells) or else by the cells' values. Equal rows keep their order, and the
-        /// selection moves with the rows.
+        /// selection moves with the rows and SelectionChanged tells of it.
         /// </summary>
         internal void SortRows(int column, bool ascending, IComparer comparer)
         {
@@ -355,6 +355,7 @@ namespace SourceGrid
 
             OnSortedRangeRows(new SortRangeRowsEventArgs());
             LayoutChanged();
+            Selection.OnChanged();
         }
 
         protected virtual void OnSortedRangeRows(SortRangeRowsEventArgs e)

@@ -149,7 +149,7 @@ namespace SourceGrid.Selection
                 anchorRow = map(anchorRow);
         }
 
-        private void OnChanged()
+        internal void OnChanged()
         {
             Grid.Invalidate();
             SelectionChanged?.Invoke(this, new RangeRegionChangedEventArgs());

@@ -157,6 +157,21 @@ namespace TeltaDex.Tests
         }
 
         [Fact]
+        public void RemoveBeforeTheSelectionAfterAReloadKeepsTheHighlightedClip()
+        {
+            AddClips("a", "b", "c");
+            App.Run(() =>
+            {
+                foreach (var name in new[] { "a", "b", "c" })
+                    File.SetLastWriteTime(ClipFiles().Single(f => f.EndsWith("/" + name + ".xml")), new DateTime(2020, 1, 1).AddDays(name[0]));
+                // The reload selects "a" in row 1, then the newest-first sort moves it to row 3.
+                App.Form.ActionClipManager.ReloadGrid();
+                Press("removeActionClipsBeforeToolStripMenuItem");
+                Assert.Equal(new[] { "a" }, RowNames());
+            });
+        }
+
+        [Fact]
         public void ThePanelListsTheCurrentPagesClipsAndSearchesAndSortsThem()
         {
             AddClips("Report", "report-old", "Summary", "Reports@MergePage");
