@@ -86,6 +86,38 @@ namespace TeltaDex.Tests
         }
 
         [Fact]
+        public void AttachEmbedsTheTwoFilesPickedInItsDialogInEveryPdf()
+        {
+            var folder = App.NewFolder();
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "some notes");
+            File.WriteAllText(Path.Combine(folder, "table.csv"), "a,b");
+            var pdfs = new[] { TestPdf.Make(folder, "AttachOne", 1), TestPdf.Make(folder, "AttachTwo", 2) };
+            Func<ListViewItem, bool> picked = item => item.Text == "notes.txt" || item.Text == "table.csv";
+
+            var statuses = App.RunPage("AttachPage", pdfs, () => App.AnswerNextDialog(dialog =>
+            {
+                // The dialog goes to the folder and lists it in the background; both files are then
+                // selected in its list, as Ctrl+clicks select them, and Open is pressed.
+                var files = App.Field<FileDialog>(dialog, "owner");
+                var list = App.Field<ListView>(files, "mwfFileView");
+                App.Call(list, "ChangeDirectory", dialog, folder);
+                App.WaitUntil(() => list.Items.Cast<ListViewItem>().Count(picked) == 2);
+                foreach (ListViewItem item in list.Items) item.Selected = picked(item);
+                App.Field<Button>(files, "openSaveButton").PerformClick();
+            }));
+
+            Assert.Equal(new[] { "Done", "Done" }, statuses);
+            foreach (var name in new[] { "AttachOne.pdf", "AttachTwo.pdf" })
+            {
+                var saved = App.NewFolder();
+                Tool("pdfdetach", "-saveall -o \"" + saved + "\" \"" + Path.Combine(App.Output, name) + "\"");
+                Assert.Equal(new[] { "notes.txt", "table.csv" }, Directory.GetFiles(saved).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal("some notes", File.ReadAllText(Path.Combine(saved, "notes.txt")));
+                Assert.Equal("a,b", File.ReadAllText(Path.Combine(saved, "table.csv")));
+            }
+        }
+
+        [Fact]
         public void CancellingTheAttachDialogLeavesNoErrorRows()
         {
             var pdf = TestPdf.Make(App.NewFolder(), "AttachNothing", 1);
