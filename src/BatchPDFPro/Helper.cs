@@ -91,7 +91,7 @@ namespace BatchPDFPro.Utilities {
 
         public static string ActionClipsDirectory {
             get {
-                var dir = ZlpPathHelper.Combine(RoamingAppDataDirectory, "ActionClips\\");
+                var dir = ZlpPathHelper.Combine(RoamingAppDataDirectory, "ActionClips" + Path.DirectorySeparatorChar);
                 if (!ZlpIOHelper.DirectoryExists(dir)) {
                     ZlpIOHelper.CreateDirectory(dir);
                 }
