@@ -10,7 +10,8 @@ namespace Elegant.Ui
 {
     /// <summary>
     /// A label area (as wide as the wider of LabelText and LabelAreaWidthTemplate) followed by an
-    /// editor TextEditorWidth pixels wide. The control takes that width and the editor's height.
+    /// editor whose text part is TextEditorWidth pixels wide, with ExtraWidth on top. A single-line
+    /// control takes that width and the editor's height; a multi-line one keeps its own size.
     /// </summary>
     public class InputControlWithLabel : Control
     {
@@ -84,6 +85,14 @@ namespace Elegant.Ui
             get { return false; }
         }
 
+        /// <summary>
+        /// Width the editor takes beside its text part, such as a frame and buttons.
+        /// </summary>
+        internal virtual int ExtraWidth
+        {
+            get { return 0; }
+        }
+
         private int LabelWidth
         {
             get
@@ -117,14 +126,14 @@ namespace Elegant.Ui
 
         public override Size GetPreferredSize(Size proposedSize)
         {
-            return new Size(LabelWidth + (_editorWidth > 0 ? _editorWidth : Math.Max(Width - LabelWidth, 60)), IsMultiline ? Height : EditorHeight);
+            return new Size(LabelWidth + (_editorWidth > 0 ? _editorWidth + ExtraWidth : Math.Max(Width - LabelWidth, 60)), IsMultiline ? Height : EditorHeight);
         }
 
         protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
         {
-            if (_editorWidth > 0)
+            if (_editorWidth > 0 && !IsMultiline)
             {
-                width = LabelWidth + _editorWidth;
+                width = LabelWidth + _editorWidth + ExtraWidth;
             }
             if (!IsMultiline)
             {
@@ -224,14 +233,33 @@ namespace Elegant.Ui
     public class NumericUpDown : InputControlWithLabel, ISupportInitialize
     {
         public NumericUpDown()
-            : base(new Forms.NumericUpDown())
+            : base(new Spinner())
         {
             Spin.ValueChanged += (sender, e) => ValueChanged?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// After Mono's box sets its text to what it already shows, it takes the next typed change for
+        /// its own and leaves its Value as it was when it loses focus; like Windows, this one takes
+        /// the typed text as its Value when it loses focus.
+        /// </summary>
+        private class Spinner : Forms.NumericUpDown
+        {
+            protected override void OnLostFocus(EventArgs e)
+            {
+                ValidateEditText();
+                base.OnLostFocus(e);
+            }
         }
 
         private Forms.NumericUpDown Spin
         {
             get { return (Forms.NumericUpDown)Editor; }
+        }
+
+        internal override int ExtraWidth
+        {
+            get { return 2 * SystemInformation.Border3DSize.Width + SystemInformation.VerticalScrollBarWidth; }
         }
 
         public decimal Value

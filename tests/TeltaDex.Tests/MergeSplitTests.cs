@@ -99,6 +99,29 @@ namespace TeltaDex.Tests
         }
 
         [Fact]
+        public void SplitAtANumberTypedAndLeftWithTabGivesThatManyPagesAPart()
+        {
+            var file = TestPdf.Make(App.NewFolder(), "SplitTyped", 5);
+
+            var statuses = App.RunPage("SplitPage", new[] { file }, () =>
+            {
+                App.WaitUntil(() => Convert.ToInt32(App.Form.DataGrid.End.GetValueAt(1)) == 5);
+                var box = App.Field<Elegant.Ui.NumericUpDown>(App.Form.CurrentPage, "_splitAt").Controls.OfType<NumericUpDown>().Single();
+                var text = box.Controls.OfType<TextBox>().Single();
+                // 3 typed and taken with Return, then 2 typed and the box left.
+                text.Focus();
+                text.Text = "3";
+                App.Call(text, "OnKeyPress", new KeyPressEventArgs('\r'));
+                text.Text = "2";
+                App.Form.DataGrid.Focus();
+            });
+
+            Assert.Equal(new[] { "Done" }, statuses);
+            Assert.Equal(new[] { "SplitTypedpage1", "SplitTypedpage2" }, TestPdf.PageTexts(Path.Combine(App.Output, "SplitTyped - 01.pdf")));
+            Assert.Equal(new[] { "SplitTypedpage5" }, TestPdf.PageTexts(Path.Combine(App.Output, "SplitTyped - 03.pdf")));
+        }
+
+        [Fact]
         public void SplitOfTheStartToEndPagesOfARowGivesOnePdf()
         {
             var file = TestPdf.Make(App.NewFolder(), "SplitRange", 5);
