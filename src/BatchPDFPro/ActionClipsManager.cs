@@ -75,6 +75,7 @@ namespace BatchPDFPro
 
         protected override void OnVisibleChanged(EventArgs e)
         {
+            base.OnVisibleChanged(e);
             if (!this.DesignMode)
             {
                 ReloadGrid();
