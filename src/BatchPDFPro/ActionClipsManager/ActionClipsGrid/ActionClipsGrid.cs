@@ -115,7 +115,7 @@ namespace BatchPDFPro.ActionClipsManager.ActionClipsGrid
 
             #region Select First
 
-            if (actionClips.Count > 0)
+            if (RowsCount > 1)
             {
                 // Row 1 is the first data row.
                 Selection.SelectRow(1, true);
