@@ -47,6 +47,7 @@ namespace BatchPDFPro.ActionClipsManager {
     }
 
     protected override void OnVisibleChanged(EventArgs e) {
+      base.OnVisibleChanged(e);
       if (!DesignMode) {
         ReloadGrid();
       }
