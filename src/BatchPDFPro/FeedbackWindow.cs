@@ -115,24 +115,31 @@ namespace BatchPDFPro
         /// </summary>
         private void SendFeedbackClick(object sender, EventArgs e)
         {
+            var userName = UserName;
+            var email = Email;
+            var message = Message;
+            var attachedFilePath = AttachedFilePath;
             Task.Run(() =>
             {
                 var mail = new MailMessage("sender@vendor.example", "support@vendor.example")
                 {
-                    Subject = Resources.FeedbackWindow_SubjectTemplate.Replace("{UserName}", UserName).Replace("{Email}", Email), 
-                    Body = Message
+                    Subject = Resources.FeedbackWindow_SubjectTemplate.Replace("{UserName}", userName).Replace("{Email}", email), 
+                    Body = message
                 };
                 // The file is attached only if a path was chosen and the file still exists at send
                 // time; otherwise the mail goes without it.
-                if (!string.IsNullOrEmpty(AttachedFilePath) && IoUtils.FileExists(AttachedFilePath))
+                if (!string.IsNullOrEmpty(attachedFilePath) && IoUtils.FileExists(attachedFilePath))
                 {
-                    mail.Attachments.Add(new Attachment(AttachedFilePath));
+                    mail.Attachments.Add(new Attachment(attachedFilePath));
                 }
 
                 var success = EmailSender.Send(mail);
                 var tips = success ? Resources.FeedbackSuccessfullySent : Resources.ErrorSendingFeedback.Replace("{SupportEmail}", "support@vendor.example");
-                Global.MainWindow.ShowInformation(tips);
-                Close();
+                BeginInvoke((Action)(() =>
+                {
+                    Global.MainWindow.ShowInformation(tips);
+                    Close();
+                }));
             });
             Hide();
         }
