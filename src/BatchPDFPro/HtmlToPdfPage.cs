@@ -167,7 +167,8 @@ namespace BatchPDFPro
         protected override void InitializeComponent()
         {
             base.InitializeComponent();
-            ((ISupportInitialize)(this)).BeginInit();
+            ((ISupportInitialize)(marginGroup)).BeginInit();
+            ((ISupportInitialize)(orientationGroup)).BeginInit();
             marginGroup.SuspendLayout();
             ((ISupportInitialize)(marginTop)).BeginInit();
             ((ISupportInitialize)(marginLeft)).BeginInit();
