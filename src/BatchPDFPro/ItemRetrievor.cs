@@ -173,7 +173,14 @@ namespace BatchPDFPro
 					{
 						if (_worker.CancellationPending)
 							return;
-						FindFilesInFolder(dir);
+						try
+						{
+							FindFilesInFolder(dir);
+						}
+						catch
+						{
+
+						}
 					}
 				}
 				catch
@@ -348,6 +355,7 @@ namespace BatchPDFPro
 			IsBusy = false;
 			// Reset here so the next run is not treated as cancelled.
 			_userCancelled = false;
+			_directoryQueue.Clear();
 			Global.MainWindow.EnableRibbon(true);
 		}
 		#endregion
