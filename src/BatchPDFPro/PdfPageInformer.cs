@@ -111,7 +111,8 @@ namespace BatchPDFPro
       // The reader is closed only after the last page is read. Only then is the informer added to
       // the cache.
       this._reader.Close();
-      PdfPageInformer.PdfPageInformerCache.Add(this.Path, this);
+      lock (PdfPageInformer.PdfPageInformerCache)
+        PdfPageInformer.PdfPageInformerCache.Add(this.Path, this);
     }
 
     private void Initialize()
