@@ -29,10 +29,11 @@ namespace BatchPDFPro
 		{
 			get
 			{
-				// An empty box gives 0, which is outside 1..NumberOfPages, so nothing is rendered
-				// and both navigation buttons are disabled.
-				if (PageNoBox.Text != null && PageNoBox.Text != "")
-					return int.Parse(PageNoBox.Text);
+				// An empty or non-numeric box gives 0, which is outside 1..NumberOfPages, so nothing is
+				// rendered and both navigation buttons are disabled.
+				int pageNo;
+				if (PageNoBox.Text != null && PageNoBox.Text != "" && int.TryParse(PageNoBox.Text, out pageNo))
+					return pageNo;
 				else
 					return 0;
 			}
