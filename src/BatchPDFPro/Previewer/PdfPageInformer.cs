@@ -41,9 +41,17 @@ namespace BatchPDFPro.Previewer
 
         public Rectangle GetPageRectange(int pageNo)
         {
-            // pageNo is 1-based; entries after the first are filled in the background and may be
-            // unset until that finishes.
-            return _pageSizes[pageNo - 1];
+            // pageNo is 1-based; entries after the first are filled in the background, and one not
+            // filled yet is read here.
+            lock (_pageSizes)
+            {
+                if (_pageSizes[pageNo - 1] == null)
+                {
+                    _pageSizes[pageNo - 1] = SharpHelper.GetActualPageSize(_reader, pageNo);
+                }
+
+                return _pageSizes[pageNo - 1];
+            }
         }
         
         private void GetPageSizes()
