@@ -389,8 +389,8 @@ namespace BatchPDFPro
 		}
 
 		/// <summary>
-		/// The worker only knows the row index it started with. The loop re-reads that row until it
-		/// holds the same file again before any cell is written.
+		/// The worker only knows the row index it started with. If that row no longer holds the
+		/// same file, the row that does is looked up; when none does, no cell is written.
 		/// </summary>
 		private void UpdateFromToCells(SellanexGridItem item, int numOfPages)
 		{
@@ -398,15 +398,17 @@ namespace BatchPDFPro
 			{
 				//since we released global lock, idx might be changed
 				//this situation is really hard to handle
-				string itemFromSource;
-				do
+				int rowIndex = item.RowIndex;
+				string itemFromSource = rowIndex < RowsCount ? (string) Source.GetValueAt(rowIndex) : null;
+				for (int row = 1; itemFromSource != item.FileName && row < RowsCount; row++)
 				{
-					itemFromSource = (string) Source.GetValueAt(item.RowIndex);
-				} while (itemFromSource != item.FileName)
-					;
+					rowIndex = row;
+					itemFromSource = (string) Source.GetValueAt(row);
+				}
+				if (itemFromSource != item.FileName) return;
 
-				var fromCell = Start[item.RowIndex];
-				var toCell = End[item.RowIndex];
+				var fromCell = Start[rowIndex];
+				var toCell = End[rowIndex];
 
 				if (numOfPages > 0)
 				{
@@ -435,7 +437,7 @@ namespace BatchPDFPro
 						failedToGetPdfFileInfoTip.Replace("{file}", ZlpPathHelper.GetFileNameFromFilePath(itemFromSource));
 					Global.MainWindow.ShowError(failedToGetPdfFileInfoTip);
 
-					Selection.SelectRow(item.RowIndex, true);
+					Selection.SelectRow(rowIndex, true);
 				}
 			}
 		}
