@@ -388,21 +388,31 @@ namespace BatchPDFPro.SellanexGrid
         }
 
         /// <summary>
-        /// Runs on the UI thread after the background page count. The loop waits until the row at
-        /// RowIndex holds the file that was counted.
+        /// Runs on the UI thread after the background page count. If the row at RowIndex no longer
+        /// holds the counted file, the row that does is used, and nothing happens if none does.
         /// </summary>
         private void UpdateFromToCells(SellanexGridItem item, int numOfPages)
         {
             lock (this)
             {
-                // Access to row is prevented until updates go through
-                string fileName;
-                do
+                // Locate the row holding the counted file, since rows may have moved or been removed
+                string fileName = item.FileName;
+                int rowIndex = item.RowIndex;
+                if (rowIndex >= RowsCount || (string)Source.GetValueAt(rowIndex) != fileName)
                 {
-                    fileName = (string)Source.GetValueAt(item.RowIndex);
-                }
+                    rowIndex = -1;
+                    for (int i = 1; i < RowsCount; i++)
+                    {
+                        if ((string)Source.GetValueAt(i) == fileName)
+                        {
+                            rowIndex = i;
+                            break;
+                        }
+                    }
 
-                while (fileName != item.FileName);
+                    if (rowIndex == -1) return;
+                    item = new SellanexGridItem(fileName, rowIndex);
+                }
 
 
                 Cell cellStart = Start[item.RowIndex];
