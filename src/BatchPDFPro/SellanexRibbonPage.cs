@@ -28,7 +28,7 @@ namespace BatchPDFPro
         protected readonly EventHandler DefaultHandler;
 
         private BackgroundWorker _backgroundLoader;
-        private bool _backgroundLoadingFinished;
+        private volatile bool _backgroundLoadingFinished;
         private bool _backgroundLoadingSucceeded;
         private bool _helpTipShown;
 
@@ -147,6 +147,11 @@ namespace BatchPDFPro
                     catch
                     {
                         _backgroundLoadingSucceeded = false;
+                    }
+                    finally
+                    {
+                        // Set on the worker thread so a waiting window thread is released.
+                        _backgroundLoadingFinished = true;
                     }
                 };
             // Initialize waits on this flag before building components.
