@@ -92,11 +92,11 @@ namespace BatchPDFPro.SellanexRibbonPages
         {
             get
             {
-                // The unit is appended to the numeric value as text in the current culture. A
-                // value of 2.4 gives "2.4cm" when the culture uses a dot.
+                // The unit is appended to the numeric value as text in the invariant culture. A
+                // value of 2.4 gives "2.4cm".
                 string NumericToMarginValue(NumericUpDown numeric)
                 {
-                    return numeric.Value + Centimeter;
+                    return numeric.Value.ToString(CultureInfo.InvariantCulture) + Centimeter;
                 }
 
                 return new HtmlToPdfOption
