@@ -220,7 +220,7 @@ namespace BatchPDFPro.SellanexRibbonPages
             if (_imageScaleDropDown.IsCustomScale)
             {
                 decimal scale;
-                decimal.TryParse(markNode.GetAttribute(ScaleAttr), out scale);
+                decimal.TryParse(markNode.GetAttribute(ScaleAttr), NumberStyles.Number, CultureInfo.InvariantCulture, out scale);
                 _imageScaleDropDown.CustomScale = scale;
             }
         }
