@@ -39,7 +39,7 @@ namespace BatchPDFPro.SellanexRibbonPages
         /// <summary>
         /// Set when the worker completes, whether or not loading threw.
         /// </summary>
-        private bool _backgroundLoadingFinished;
+        private volatile bool _backgroundLoadingFinished;
         /// <summary>
         /// Starts true and is cleared only when the worker catches an exception.
         /// </summary>
@@ -141,6 +141,10 @@ namespace BatchPDFPro.SellanexRibbonPages
                     catch
                     {
                         _backgroundLoadingSucceeded = false;
+                    }
+                    finally
+                    {
+                        _backgroundLoadingFinished = true;
                     }
                 };
             _backgroundLoader.RunWorkerCompleted += (sender, args) => _backgroundLoadingFinished = true;
