@@ -36,7 +36,7 @@ namespace TeltaDex.Tests
         /// <summary>
         /// A red PNG of 200x100 pixels.
         /// </summary>
-        static string NewImage()
+        internal static string NewImage()
         {
             var file = Path.Combine(App.NewFolder(), "mark.png");
             using (var bitmap = new Bitmap(200, 100))

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using BatchPDFPro.Layout;
+using BatchPDFPro.SellanexRibbonPages;
 using Elegant.Ui;
 using iTextSharp.text.pdf;
 using Xunit;
@@ -10,7 +12,7 @@ namespace TeltaDex.Tests
 {
     public class SignTests
     {
-        static string[] Sign(string pfx, string password, string[] files, int certifyLevel = 0)
+        static string[] Sign(string pfx, string password, string[] files, int certifyLevel = 0, System.Action<SellanexRibbonPage> more = null)
         {
             return App.RunPage("SignPage", files, () =>
             {
@@ -21,6 +23,7 @@ namespace TeltaDex.Tests
                 Security.SetText(page, "_reason", "Approved by test");
                 Security.SetText(page, "_location", "Test Lab");
                 Security.SetText(page, "_author", "Sign Author");
+                more?.Invoke(page);
             });
         }
 
@@ -59,6 +62,31 @@ namespace TeltaDex.Tests
             Assert.Equal(1, place[0]);
             Assert.True(place[3] > place[1]);
             Assert.Contains("Sign Author", Security.Tool("pdfinfo", "\"" + output + "\""));
+        }
+
+        [Fact]
+        public void ACustomPlaceInTheUnitShownPutsTheSignaturesCornerThere()
+        {
+            var folder = App.NewFolder();
+            var pfx = Security.NewPfx(folder, "Place Tester", "place-pass");
+            var source = Security.NewPdf(folder, "placed.pdf");
+            var image = MarkTests.NewImage();
+
+            Assert.Equal(new[] { "Done" }, Sign(pfx, "place-pass", new[] { source }, 0, page =>
+            {
+                // Browse Image... keeps the picked file here.
+                typeof(SignPage).GetField("_customImageFile", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, image);
+                App.Field<CheckBox>(page, "_customAppearance").Checked = true;
+                App.Field<LayoutGallery>(page, "_layoutGallery").SelectedLayout = new SellanexCustomLayout();
+                App.Field<NumericUpDown>(page, "_xPosition").Value = 1;
+                App.Field<NumericUpDown>(page, "_yPosition").Value = 2;
+            }));
+
+            // The unit box starts at inches: the top left corner is 1 inch from the left and 2 from
+            // the top of the A4 page.
+            var place = new PdfReader(Path.Combine(App.Output, "placed.pdf")).AcroFields.GetFieldPositions("Signature1");
+            Assert.Equal(72f, place[1]);
+            Assert.Equal(842f - 144f, place[4]);
         }
 
         [Fact]

@@ -711,7 +711,7 @@ namespace BatchPDFPro.SellanexRibbonPages
 				SellanexPosition position;
 				position.X = (float)_xPosition.Value;
 				position.Y = (float)_yPosition.Value;
-				position.Unit = PositionUnit.Point;
+				position.Unit = _positionUnit;
 				position.Rotation = 0;
 				return position;
 			}
