@@ -28,6 +28,7 @@ namespace BatchPDFPro.SellanexRibbonPages
 		protected override string HelpTip { get { return "You can use \"\\n\" as a line delimiter to specify multiple line watermark and use \"{Title}\" as a placeholder for PDF file title"; } }
 
 		private const string DefaultFontFamily = "Arial";
+		private const float DefaultFontSize = 36;
 
 		private const string WaterTextAttr = "WaterText";
 		private const string FontFamilyAttr = "FontFamily";
@@ -76,9 +77,10 @@ namespace BatchPDFPro.SellanexRibbonPages
 		{
 			get
 			{
-				// A hovered size wins over the typed text. If the text does not parse, TryParse
-				// leaves size at 0.
-				float.TryParse(_fontSize.HoveredItem?.ToString() ?? _fontSize.Text, out float size);
+				// A hovered size wins over the typed text. If the text does not parse or is not
+				// positive, the default size is used.
+				if (!float.TryParse(_fontSize.HoveredItem?.ToString() ?? _fontSize.Text, out float size) || size <= 0)
+					size = DefaultFontSize;
 
 				return size;
 			}
