@@ -185,7 +185,7 @@ namespace BatchPDFPro
 		{
 			// The image file is loaded again on every access, so each Appearance read opens it
 			// afresh.
-			get { return PdfSharp.Drawing.XImage.FromFile(_customImageFile); }
+			get { return String.IsNullOrEmpty(_customImageFile) ? null : PdfSharp.Drawing.XImage.FromFile(_customImageFile); }
 		}
 
 		public SellanexPosition SignaturePosition
@@ -195,7 +195,7 @@ namespace BatchPDFPro
 				SellanexPosition position;
 				position.X = (float)_xPosition.Value;
 				position.Y = (float)_yPosition.Value;
-				position.Unit = BatchPDFPro.PositionUnit.Point;
+				position.Unit = _positionUnit;
 				position.Rotation = 0;
 				return position;
 			}
