@@ -484,7 +484,7 @@ namespace BatchPDFPro.Utilities
                 while (IoUtils.FileExists(destination))
                 {
                     string formattedFileIndexSurfix = string.Format("{0:00}", fileIndexSurfix);
-                    destination = nameWithoutExt + Space + "-" + Space + formattedFileIndexSurfix + ext;
+                    destination = ZlpPathHelper.Combine(dir, Global.MainWindow.FileNamePrefix + fileName + Global.MainWindow.FileNameSuffix + Space + "-" + Space + formattedFileIndexSurfix + ext);
                     fileIndexSurfix++;
                 }
 
