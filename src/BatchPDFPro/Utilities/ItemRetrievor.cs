@@ -93,7 +93,13 @@ namespace BatchPDFPro.Utilities
                     {
                         if (_worker.CancellationPending)
                             return;
-                        FindFilesInFolder(directory);
+                        try
+                        {
+                            FindFilesInFolder(directory);
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
                 catch
