@@ -80,7 +80,7 @@ namespace TeltaDex {
             // comparer is used only before any choice.
             columnHeader.SortComparer = columnHeader.SortComparer ?? ActionClipOperationToolStrip.DefaultComparer;
             columnHeader.Sort(true);
-            if (actionClips.Count > 0) {
+            if (RowsCount > 1) {
                 Selection.SelectRow(1, true);
                 Selection.FocusRow(1);
             }
