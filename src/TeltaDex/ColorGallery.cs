@@ -110,11 +110,11 @@ namespace TeltaDex
             _colorPanel.TabIndex = 13;
             _colorPanel.Visible = false;
 
-            // Picking a colour closes the panel and stores the colour in the backing field.
+            // Picking a colour closes the panel and stores the colour through SelectedColor.
             _colorPanel.SelectedColorChanged += (sender, args) => 
             {
                 _colorPanel.Hide();
-                _selectedColor = _colorPanel.SelectedColor;
+                SelectedColor = _colorPanel.SelectedColor;
             };
 
             // Global.MainWindow must exist when this button is constructed. An open panel is
