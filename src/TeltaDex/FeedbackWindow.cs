@@ -292,12 +292,14 @@ namespace TeltaDex
 
         private void SendFeedbackMail()
         {
+            string userName = null, email = null, body = null;
+            Invoke((MethodInvoker)(() => { userName = UserName; email = Email; body = Message; }));
             var msg = new MailMessage("feedback@mail.example", "support@vendor.example")
             {
                 Subject = Properties.Resources.FeedbackWindow_SubjectTemplate
-                    .Replace("{UserName}", UserName)
-                    .Replace("{Email}", Email),
-                Body = Message
+                    .Replace("{UserName}", userName)
+                    .Replace("{Email}", email),
+                Body = body
             };
             // The path is checked again at send time. If the file is gone, the mail is sent
             // without it and nothing is reported.
@@ -312,9 +314,12 @@ namespace TeltaDex
             string message = success
                 ? Properties.Resources.FeedbackSuccessfullySent
                 : Properties.Resources.ErrorSendingFeedback.Replace("{SupportEmail}", "support@vendor.example");
-            Global.MainWindow.ShowInformation(message);
+            Invoke((MethodInvoker)(() =>
+            {
+                Global.MainWindow.ShowInformation(message);
 
-            Close();
+                Close();
+            }));
         }
     }
 }
