@@ -32,7 +32,7 @@ namespace TeltaDex
 		/// <summary>
 		/// Whether the loading is done.
 		/// </summary>
-		private bool _backgroundLoadingFinished;
+		private volatile bool _backgroundLoadingFinished;
 
 		#region Members that must be implemented
 
@@ -199,7 +199,7 @@ namespace TeltaDex
             if (NeedBackgroundLoading)
             {
                 do
-                    ;
+                    Thread.Sleep(1);
                 while (!_backgroundLoadingFinished);
             }
             else
