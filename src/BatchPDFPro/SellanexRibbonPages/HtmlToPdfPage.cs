@@ -139,6 +139,8 @@ namespace BatchPDFPro.SellanexRibbonPages
             base.InitializeComponent();
             
             ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(_marginGroup)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(_orientationGroup)).BeginInit();
             _marginGroup.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(_marginTop)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(_marginLeft)).BeginInit();
