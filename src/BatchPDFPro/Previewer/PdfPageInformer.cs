@@ -67,7 +67,8 @@ namespace BatchPDFPro.Previewer
             _reader.Close();
 
             // Cached only after every size is read and the reader is closed.
-            PdfPageInformerCache.Add(Path, this);
+            lock (PdfPageInformerCache)
+                PdfPageInformerCache.Add(Path, this);
         }
 
         private void Initialize()
