@@ -34,6 +34,7 @@ namespace BatchPDFPro.SellanexRibbonPages
 	internal class SignPage : CertificatePage<SignOption>
 	{
 		private const int MetadataTextBoxWidth = 150;
+		private const float DefaultFontSize = 12;
 		/// <summary>
 		/// 150 - 26 = 124.
 		/// </summary>
@@ -122,9 +123,10 @@ namespace BatchPDFPro.SellanexRibbonPages
 			{
 				float fontSize;
 				// The hovered size wins over the typed text, so browsing the dropdown shows each
-				// size in the preview. A text that does not parse gives 0, and parsing uses the
-				// current culture.
-				float.TryParse(_fontSize.HoveredItem?.ToString() ?? _fontSize.Text, out fontSize);
+				// size in the preview. A text that does not parse or is not positive gives the
+				// default size, and parsing uses the current culture.
+				if (!float.TryParse(_fontSize.HoveredItem?.ToString() ?? _fontSize.Text, out fontSize) || fontSize <= 0)
+					fontSize = DefaultFontSize;
 				return fontSize;
 			}
 		}
