@@ -1,4 +1,4 @@
-using LANTEVIO.Controls;
+using CNPOPSOFT.Controls;
 using System;
 using System.Drawing;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using LANTEVIO.Controls;
+using CNPOPSOFT.Controls;
 using Elegant.Ui;
 using TeltaDex.Properties;
 using SourceGrid;

@@ -1,11 +1,11 @@
-// Stands in for the LoadingCircle control (namespaces LANTEVIO.Controls and CNPOPSOFT.Controls): a ring of spokes
+// Stands in for the LoadingCircle control (namespace CNPOPSOFT.Controls): a ring of spokes
 // that turns while Active, drawn with WinForms.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace LANTEVIO.Controls
+namespace CNPOPSOFT.Controls
 {
     public class LoadingCircle : Control
     {
@@ -111,12 +111,5 @@ namespace LANTEVIO.Controls
             }
             base.Dispose(disposing);
         }
-    }
-}
-
-namespace CNPOPSOFT.Controls
-{
-    public class LoadingCircle : LANTEVIO.Controls.LoadingCircle
-    {
     }
 }
