@@ -309,7 +309,7 @@ namespace TeltaDex
 
             // The user sees the result either way; on failure the message names the support
             // address so they can write directly.
-            bool success = WeldeNix.CodeLib.Net.EmailSender.Send(msg);
+            bool success = QiHe.CodeLib.Net.EmailSender.Send(msg);
 
             string message = success
                 ? Properties.Resources.FeedbackSuccessfullySent
