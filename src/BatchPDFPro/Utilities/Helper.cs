@@ -463,7 +463,6 @@ namespace BatchPDFPro.Utilities
 
             string dir = ZlpPathHelper.GetDirectoryNameFromFilePath(destination);
             string fileName = ZlpPathHelper.GetFileNameWithoutExtension(destination);
-            string nameWithoutExt = RemoveFileExt(destination);
             String ext = ZlpPathHelper.GetExtension(destination);
 
             lock (locker)
