@@ -135,7 +135,7 @@ namespace BatchPDFPro
             get
             {
                 // Gives a value plus unit, e.g. Value 1.2 becomes "1.2cm".
-                Func<NumericUpDown, string> getMargin = (NumericUpDown numeric) => { return numeric.Value.ToString() + centimeter; };
+                Func<NumericUpDown, string> getMargin = (NumericUpDown numeric) => { return numeric.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + centimeter; };
                 return new HtmlToPdfOption()
                 {
                     MarginTop = getMargin(marginTop),
