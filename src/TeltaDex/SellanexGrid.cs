@@ -356,12 +356,17 @@ namespace BatchPDFPro.SellanexGrid
             //防止Move函数的影响
             lock (this)
             {
-                // The row is located by the index captured when the count began. This runs on the
-                // UI thread, so a row removed or moved meanwhile won't come back: its count is dropped.
-                if (item.RowIndex >= RowsCount || (source = (string) Source.GetValueAt(item.RowIndex)) != item.FileName) return;
+                // The row is first looked for at the index captured when the count began. This runs
+                // on the UI thread, so a row moved meanwhile is found where it is now, and the count
+                // of a row removed meanwhile is dropped.
+                var row = item.RowIndex;
+                if (row >= RowsCount || (string) Source.GetValueAt(row) != item.FileName)
+                    for (row = RowsCount - 1; row > 0 && (string) Source.GetValueAt(row) != item.FileName; row--) { }
+                if (row < 1) return;
+                source = item.FileName;
 
-                var startCell = Start[item.RowIndex];
-                var endCell = End[item.RowIndex];
+                var startCell = Start[row];
+                var endCell = End[row];
                 //设置文件页数
                 if (numOfPages > 0)
                 {
@@ -391,7 +396,7 @@ namespace BatchPDFPro.SellanexGrid
                     string textMessage = Resources.InvalidFileItemsTip;
                     textMessage = textMessage.Replace("{file}", ZlpPathHelper.GetFileNameFromFilePath(source));
                     Global.MainWindow.ShowError(textMessage);
-                    Selection.SelectRow(item.RowIndex, true);
+                    Selection.SelectRow(row, true);
                 }
             }
         }
